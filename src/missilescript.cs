@@ -1,0 +1,168 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Ball flight: a ball that leaves the play area blows up, and each kind of hit (enemy, enemy part,
+/// coin, brick) has its own result.
+/// </summary>
+public class missilescript : MonoBehaviour
+{
+	private GameObject ball;
+	private GameObject cannon;
+	public GameObject blastExp;
+	public GameObject blastEnemy;
+    private Vector3 oldVelocity;
+    // Use this for initialization
+    void Start()
+    {
+		ball = GameObject.Find("cannonball");
+		cannon = GameObject.Find("cannon");
+
+    }
+	
+	void FixedUpdate(){
+		if (helperscript.doFollowBall) {
+			// The velocity is saved every physics step so a coin hit can give it back; the ball
+			// flies through coins without slowing.
+			oldVelocity = rigidbody2D.velocity;
+			// The ball may go 4 units past the play area on each side before it is removed.
+			if (transform.position.x > helperscript.Boundary.x + 4 || transform.position.x < -4) {
+				
+				DestoryAndBLast ();
+				helperscript.doFollowBall = false;
+			} else if (transform.position.y > helperscript.Boundary.y + 4 || transform.position.y < -4) {
+				
+				DestoryAndBLast ();
+				helperscript.doFollowBall = false;
+			} 
+		}
+	}
+	void OnCollisionEnter2D(Collision2D collision)
+	{
+		if (collision.collider.gameObject.name == "enemy") {
+			collision.collider.gameObject.GetComponent<SpriteRenderer>().sprite = null;
+			DestoryAndBLastEnemy (collision.collider.gameObject.transform.position);
+        } 
+		else if(collision.collider.gameObject.transform.parent!=null && collision.collider.gameObject.transform.parent.name == "enemy"){
+			GameObject en = GameObject.Find("enemy");
+			// Starting at 1 keeps child 0 of "enemy" and destroys all its other parts.
+			for(int i=1;i<en.transform.childCount;i++){					
+				GameObject del = en.transform.GetChild(i).gameObject;
+				Destroy (del);
+			}
+			GameObject no_col = en.transform.GetChild(0).gameObject;
+			en = no_col;
+			collision.collider.gameObject.GetComponent<SpriteRenderer>().sprite = null;
+			DestoryAndBLastEnemy (collision.collider.gameObject.transform.position);
+		}
+		else if(collision.collider.gameObject.transform.tag == "coin") {
+			
+			musicscript.Play ("coinSound",1);
+			Physics2D.IgnoreCollision(collision.collider, transform.collider2D);
+			Destroy (collision.collider.gameObject);
+			rigidbody2D.velocity = oldVelocity;
+			// A coin is worth half of the next stage's points, rounded to an int; for example 15
+			// points give 8 (7.5 rounds to even).
+			int inc = Convert.ToInt32(helperscript.StagePoints (helperscript.currentStageIndex + 1) / 2f);
+			if(cannon == null){
+				Debug.Log("nul");
+			}
+			cannon.GetComponent<cannonscript> ().coinPoints +=inc; 
+		}
+		
+		else if(collision.collider.gameObject.transform.tag == "brick") {
+			DestroyNearBricks(collision.collider.gameObject);
+		}
+	
+		helperscript.doFollowBall = false;
+	}
+	private void DestoryAndBLastEnemy(Vector3 enemy){	
+		singeltonscript.MuteMusic();
+		musicscript.Play ("blastSound",1);
+		GameObject blastEmObjcect = Instantiate (blastEnemy, new Vector3 (enemy.x, enemy.y, -1), Quaternion.Euler(new Vector3(0,0,45))) as GameObject;
+		Vector3 size = GetEnemySize ();
+		Vector3 sizeBl = new Vector3 (blastEmObjcect.transform.localScale.x + size.x , blastEmObjcect.transform.localScale.y + size.y);
+		blastEmObjcect.transform.localScale  =sizeBl;
+		Destroy (gameObject);
+	}
+	private void DestoryAndBLast(){	
+		float x = transform.position.x;
+		float y = transform.position.y;
+		singeltonscript.MuteMusic();
+		musicscript.Play ("smBlastSound",1);
+		Instantiate (blastExp,new Vector3(x,y,0), Quaternion.identity);
+
+		SelfDestroy ();
+	
+	}
+	private void DestroyNearBricks(GameObject gbject){
+		// The blast is placed halfway between the brick and the ball, where the two touch.
+		float x = (gbject.transform.position.x + transform.position.x)/2;
+		float y = (gbject.transform.position.y + transform.position.y)/2;
+		singeltonscript.MuteMusic();
+		musicscript.Play ("smBlastSound",1);
+		Instantiate (blastExp,new Vector3(x,y,0), Quaternion.identity);	
+		// Brick names must be "brick" plus a number. Up to two bricks by number on each side are
+		// checked, but they are destroyed only if they lie within 0.5 units of the hit brick.
+		int nc = Convert.ToInt32(gbject.name.Replace ("brick", string.Empty));
+		var bricks = new System.Collections.Generic.List<GameObject>();
+		GameObject gbojx = GameObject.Find ("brick" + (nc - 2));
+		if (gbojx != null) {
+			
+			bricks.Add (gbojx);
+		}
+		GameObject gboj0 = GameObject.Find ("brick" + (nc-1));
+		
+		if (gboj0 != null) {
+			
+			bricks.Add (gboj0);
+		}
+		GameObject gboj1 = GameObject.Find ("brick" + (nc+1));
+		if (gboj1 != null) {
+			
+			bricks.Add (gboj1);
+		}
+		GameObject gboj2 = GameObject.Find ("brick" + (nc+2));
+		if (gboj2 != null) {
+			
+			bricks.Add (gboj2);
+		}
+		for (int i = 0; i < bricks.Count; i++) {
+			GameObject br = bricks [i];
+			float dist = Vector2.Distance (br.transform.position, gbject.transform.position);
+			if (dist < 0.5) {
+				Destroy (br);
+			}
+		}
+		Destroy (gbject);
+
+		SelfDestroy ();
+		
+	}
+	public void  SelfDestroy()
+	{		
+		
+		// The ball is stopped and scaled to zero instead of destroyed at once, so the blast sound
+		// and effect can play; the object is removed one second later.
+		rigidbody2D.velocity=new Vector2(0,0);
+		Vector3 v3;	
+		v3=new Vector3();
+		v3.x=0.0f;
+		v3.y=0.0f;	
+		transform.localScale=v3;
+		StartCoroutine(Wait(1f));
+	}
+	private IEnumerator Wait (float x)
+	{
+		yield return new WaitForSeconds (x);
+		Destroy (gameObject);
+	}
+	private Vector3 GetEnemySize (){
+		GameObject go = GameObject.Find ("Main Camera");
+		Vector3 size;
+		size = new Vector3 ();
+		size = go.GetComponent<wallscript> ().enemySizeDifference ();
+		return size;
+	}
+}

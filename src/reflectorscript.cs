@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Squashes the reflector to height 0.5 on every hit and regrows it by 0.01 per frame to the height
+/// it had at the hit.
+/// </summary>
+public class reflectorscript : MonoBehaviour {
+	private bool pinched;
+	private Vector3 orignialSize;
+	// Update is called once per frame
+	void Update () {
+		if(pinched)
+		{
+			Vector3 changevec = new Vector3(orignialSize.x,transform.localScale.y+0.01f,0);
+			transform.localScale = changevec;
+			if(transform.localScale.y >= orignialSize.y)
+			{
+				pinched = false;
+			}
+		}
+	}
+	void OnCollisionEnter2D (Collision2D coll) {
+		// A hit during regrowth records the partly regrown height as the new target.
+		orignialSize = transform.localScale;
+		Vector3 changevec = new Vector3(orignialSize.x,0.5f,0);
+		transform.localScale = changevec;
+		pinched = true;
+	}
+}
