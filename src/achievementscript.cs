@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Analytics;
 using UnityEngine.EventSystems;
 
 public class achievementscript : MonoBehaviour {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Level select. The stage grid is built one row of three per frame, and then touch scrolling and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.one.challenge;
 
 public static class twitterscript{
 

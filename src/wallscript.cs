@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using com.one.challenge;
 
 public class wallscript : MonoBehaviour {
 

@@ -1,11 +1,9 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System;
 using Facebook;
 
 using NativeDialogModes;
-using com.one.challenge;
 
 public class winmenuscript : MonoBehaviour {
 

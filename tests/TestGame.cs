@@ -1,0 +1,39 @@
+// Test helper: a fresh game in a new temporary data folder, as the start runs it, with the game's
+// static state set back to its first values.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class TestGame
+{
+	static TestGame() { WebServers.Start(); }
+
+	/// <summary>Starts the game on a new data folder (scene 0), the paid build unless free.</summary>
+	public static string Fresh(bool free = false)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "bnbtest-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		Restart(dir, free);
+		return dir;
+	}
+
+	/// <summary>Starts the program again on the same data folder.</summary>
+	public static void Restart(string dir, bool free = false)
+	{
+		foreach (Type t in typeof(helperscript).Assembly.GetTypes().Where(t => t.TypeInitializer != null && !t.IsGenericTypeDefinition))
+			t.TypeInitializer.Invoke(null, null);
+		Player.Start(dir, free);
+	}
+
+	public static string Run(params string[] lines)
+	{
+		return string.Concat(lines.Select(Player.Run));
+	}
+
+	public static string Text(string name) { return helperscript.GetText(name); }
+}
