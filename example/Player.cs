@@ -64,7 +64,7 @@ public static class Player
 		string objName = w.Skip(2).FirstOrDefault(a => a.StartsWith("@"));
 		string arg = w.Skip(2).FirstOrDefault(a => !a.StartsWith("@"));
 		MonoBehaviour script = Engine.SceneObjects.Where(o => o.activeInHierarchy)
-			.Select(o => (MonoBehaviour)o.GetComponent(Type.GetType(sm[0] + ", Game") ?? typeof(void)))
+			.Select(o => (MonoBehaviour)o.GetComponent(Type.GetType(sm[0] + ", Assembly-CSharp") ?? typeof(void)))
 			.FirstOrDefault(s => s != null);
 		if (script == null) return "no " + sm[0] + " in this scene\n";
 		MethodInfo m = script.GetType().GetMethods().FirstOrDefault(x => x.Name == sm[1] && x.GetParameters().Length == (arg == null ? 0 : 1));
