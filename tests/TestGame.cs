@@ -11,6 +11,11 @@ using Xunit;
 
 public static class TestGame
 {
+	static readonly FieldInfo[] statics = typeof(helperscript).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+		.Where(f => !f.IsLiteral && !f.IsInitOnly).ToArray();
+	static readonly object[] firstValues = statics.Select(f => f.GetValue(null)).ToArray();
+
 	static TestGame() { WebServers.Start(); }
 
 	/// <summary>Starts the game on a new data folder (scene 0), the paid build unless free.</summary>
@@ -25,8 +30,7 @@ public static class TestGame
 	/// <summary>Starts the program again on the same data folder.</summary>
 	public static void Restart(string dir, bool free = false)
 	{
-		foreach (Type t in typeof(helperscript).Assembly.GetTypes().Where(t => t.TypeInitializer != null && !t.IsGenericTypeDefinition))
-			t.TypeInitializer.Invoke(null, null);
+		for (int i = 0; i < statics.Length; i++) statics[i].SetValue(null, firstValues[i]);
 		Player.Start(dir, free);
 	}
 
