@@ -25,25 +25,34 @@ public static class Player
 
 	public const string Help = "commands: load N | click script.Method [arg] [@object] | type field text | touch x y | drag x y | release | escape | wait seconds | frames n | show | quit";
 
+	/// <summary>One frame; when it loaded a scene, one more, so the new scene has started, as a
+	/// player sees it before touching it.</summary>
+	static void Frame()
+	{
+		int built = Scenes.Built;
+		Engine.Frame();
+		if (Scenes.Built != built) Engine.Frame();
+	}
+
 	/// <summary>Runs one command; returns what it prints.</summary>
 	public static string Run(string line)
 	{
 		string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		switch (w[0])
 		{
-			case "load": Application.LoadLevel(int.Parse(w[1])); Engine.Frame(); return "";
+			case "load": Application.LoadLevel(int.Parse(w[1])); Frame(); return "";
 			case "click": return Click(w);
 			case "type":
 				GameObject field = GameObject.Find(w[1]);
 				if (field == null) return "no field " + w[1] + "\n";
 				field.GetComponent<InputField>().text = string.Join(" ", w.Skip(2));
-				Engine.Frame(); return "";
-			case "touch": Input.Press(ToScreen(w)); Engine.Frame(); return "";
-			case "drag": Input.Move(ToScreen(w)); Engine.Frame(); return "";
-			case "release": Input.Release(); Engine.Frame(); return "";
-			case "escape": Input.PressKey(KeyCode.Escape); Engine.Frame(); return "";
+				Frame(); return "";
+			case "touch": Input.Press(ToScreen(w)); Frame(); return "";
+			case "drag": Input.Move(ToScreen(w)); Frame(); return "";
+			case "release": Input.Release(); Frame(); return "";
+			case "escape": Input.PressKey(KeyCode.Escape); Frame(); return "";
 			case "wait": Engine.Wait(float.Parse(w[1], CultureInfo.InvariantCulture)); return "";
-			case "frames": for (int i = int.Parse(w[1]); i > 0; i--) Engine.Frame(); return "";
+			case "frames": for (int i = int.Parse(w[1]); i > 0; i--) Frame(); return "";
 			case "show": return Show();
 			case "quit": Application.Quit(); return "";
 			default: return Help + "\n";
@@ -73,7 +82,7 @@ public static class Player
 		object[] args = arg == null ? null : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
 		object result = m.Invoke(script, args);
 		if (result is System.Collections.IEnumerator) script.StartCoroutine((System.Collections.IEnumerator)result);
-		Engine.Frame();
+		Frame();
 		return "";
 	}
 
@@ -82,6 +91,9 @@ public static class Player
 	{
 		StringBuilder sb = new StringBuilder();
 		sb.AppendFormat("scene {0} ({1}), time x{2}\n", Application.loadedLevel, Application.loadedLevelName, Time.timeScale);
+		StageLine(sb);
+		foreach (GameObject d in GameObject.FindGameObjectsWithTag("dragon").Concat(GameObject.FindGameObjectsWithTag("monk")).Concat(new[] { GameObject.Find("bigMonk(Clone)") }).Where(o => o != null))
+			sb.AppendFormat("  {0} at {1} turned {2:F1}\n", d.name, (Vector2)d.transform.position, d.transform.eulerAngles.z);
 		foreach (GameObject go in Engine.SceneObjects.Where(o => o.activeInHierarchy).ToArray())
 		{
 			if (go.transform.parent == null && go.name.ToLower().Contains("canvas")) sb.AppendFormat("[{0}]\n", go.name);
@@ -89,12 +101,38 @@ public static class Player
 			if (t != null && t.text.Length > 0 && go.name != "Text") sb.AppendFormat("  {0}: {1}\n", go.name, t.text.Replace("\n", " / "));
 			if (go.GetComponent<Image>() != null && go.transform.Find("Text") != null)
 				sb.AppendFormat("  ({0}) {1}\n", go.name, go.transform.Find("Text").GetComponent<Text>().text);
+			Slider sl = go.GetComponent<Slider>();
+			if (sl != null) sb.AppendFormat("  {0}: {1}\n", go.name, sl.value);
+			AudioSource au = go.GetComponent<AudioSource>();
+			if (au != null && au.clip != null && au.isPlaying) sb.AppendFormat("  music: {0} at {1}\n", au.clip.name, au.volume);
 			TextMesh tm = go.GetComponent<TextMesh>();
-			if (tm != null && tm.text.Length > 0) sb.AppendFormat("  {0} \"{1}\" at {2}\n", go.transform.parent != null ? go.transform.parent.name : go.name, tm.text, go.transform.position);
+			SpriteRenderer back = go.transform.parent != null ? go.transform.parent.GetComponent<SpriteRenderer>() : null;
+			if (tm != null && tm.text.Length > 0) sb.AppendFormat("  {0} \"{1}\" at {2}{3}\n", go.transform.parent != null ? go.transform.parent.name : go.name, tm.text.Replace("\n", " / "), go.transform.position, back != null && back.sprite != null ? " " + back.sprite.name : "");
 			LineRenderer lr = go.GetComponent<LineRenderer>();
 			if (lr != null && lr.points.Length > 1 && lr.startWidth > 0)
 				sb.AppendFormat("  laser {0} points: {1}\n", lr.points.Length, string.Join(" ", lr.points.Where((p, i) => i % 10 == 0 || i == lr.points.Length - 1).Select(p => ((Vector2)p).ToString())));
+			Image row = go.tag == "rrate" ? go.transform.parent.GetComponent<Image>() : null;
+			if (row != null && go.transform.localScale.x != 1)
+				sb.AppendFormat("  {0} rating bar {1}{2}\n", row.name, go.transform.localScale.x, row.color != Color.white ? ", highlighted" : "");
 		}
 		return sb.ToString();
+	}
+
+	/// <summary>A stage's objects, which hold no text: bricks, camera turn, cannon, castle (and the
+	/// ruin fading in), ball, missile, reflectors.</summary>
+	static void StageLine(StringBuilder sb)
+	{
+		GameObject cannon = GameObject.Find("cannon");
+		if (cannon == null || GameObject.FindWithTag("backGround") == null) return;
+		sb.AppendFormat("  stage: {0} bricks, camera turned {1:F1}, cannon at {2} turned {3:F1}", GameObject.FindGameObjectsWithTag("brick").Length,
+			Camera.main.transform.eulerAngles.z, (Vector2)cannon.transform.position, cannon.transform.eulerAngles.z);
+		foreach (GameObject o in new[] { "enemy", "cannonball", "missile" }.Select(GameObject.Find).Concat(GameObject.FindGameObjectsWithTag("movable")).Where(o => o != null))
+		{
+			sb.AppendFormat(", {0} at {1}", o.name, (Vector2)o.transform.position);
+			if (o.tag == "movable") sb.AppendFormat(" turned {0:F1} scale {1}", o.transform.eulerAngles.z, (Vector2)o.transform.localScale);
+			SpriteRenderer part = o.name == "enemy" && o.transform.childCount > 0 ? o.transform.GetChild(0).GetComponent<SpriteRenderer>() : null;
+			if (part != null && part.sprite != null) sb.AppendFormat(" showing {0} {1:F2}", part.sprite.name, part.color.a);
+		}
+		sb.Append("\n");
 	}
 }

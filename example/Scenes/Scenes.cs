@@ -7,8 +7,11 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
+	public static int Built;
+
 	public static void Build(int level)
 	{
+		Built++;
 		switch (level)
 		{
 			case 0: Title(); break;
