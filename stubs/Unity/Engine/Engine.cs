@@ -102,7 +102,7 @@ namespace UnityEngine
 		{
 			if (c.done) return false;
 			if (c.waitFor is WaitForSeconds) return Time.time >= c.resumeAt;
-			if (c.waitFor is WWW) return ((WWW)c.waitFor).isDone;
+			if (c.waitFor is WWW) return ((WWW)c.waitFor).Finish();
 			if (c.waitFor is Coroutine) return ((Coroutine)c.waitFor).done;
 			return true;
 		}

@@ -22,6 +22,8 @@ namespace UnityEngine
 		public string text { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return task.IsCompleted; } }
+		/// <summary>The request ends within the frame a coroutine waits on it (frames run faster than real time).</summary>
+		internal bool Finish() { task.Wait(); return true; }
 		public Texture2D texture { get { return new Texture2D(8, 8); } }
 
 		public WWW(string url) : this(url, null) { }

@@ -77,7 +77,7 @@ public static class FB
 		if (method != HttpMethod.GET || path.TrimEnd('/') != "/me") { Answer(query, callback, new FBResult("", "Unsupported request: " + method + " " + path)); return; }
 		string[] me = Split(Account);
 		string[] names = me[1].Split(new[] { ' ' }, 2);
-		var reply = new Dictionary<string, object>();
+		var reply = new Dictionary<string, object> { { "id", me[0] } }; // the Graph API always sends the id
 		foreach (string f in fields.Split(',').Select(f => f.Trim()))
 		{
 			if (f == "id") reply[f] = me[0];
