@@ -773,7 +773,7 @@ public static class helperscript
         {
             return null;
         }
-        string ex = System.Array.Find(array, element => element.StartsWith(item, StringComparison.Ordinal));
+        string ex = System.Array.Find(array, element => element == item || element.StartsWith(item + ":", StringComparison.Ordinal));
 
         if (ex == null)
         {

@@ -62,7 +62,7 @@ public class MapMenuStoryTests
 	{
 		TestGame.Fresh();
 		helperscript.SaveAvailableStage(3);
-		TestGame.Run("load 6", "frames 1", "click middleLayerscript.DesertStages", "click middleLayerscript.StartStage", "frames 1");
+		TestGame.Run("load 6", "frames 1", "click middleLayerscript.DesertStages", "click middleLayerscript.StartStage");
 		Assert.Equal(3, Engine.SceneObjects.Count(o => o.name.StartsWith("pre")));
 		TestGame.Run("frames 1");
 		Assert.Equal(6, Engine.SceneObjects.Count(o => o.name.StartsWith("pre")));

@@ -241,6 +241,7 @@ public class ProgressTests
 	[InlineData("heavy", "IsHeavy", true)]
 	[InlineData("orange", "IsOrange", true)]
 	[InlineData("purple", "IsPurple", true)]
+	[InlineData("laser2:2", "Laser", false)]
 	public void FeatureStringsAreReadBackByGetFeatures(string saved, string property, object expected)
 	{
 		string dir = Title();
