@@ -56,9 +56,9 @@ public static partial class Scenes
 
 		Transform gift = Obj("giftCanvas").transform;
 		With<Image>(Obj("giftImage", gift)).sprite = Blank("giftImage");
-		Label(gift, "customgiftTitle", "Gift");
-		Label(gift, "gifttitle", "A gift for you");
-		Label(gift, "giftinfo", "2 double lasers and 2 missiles");
+		Label(gift, "customgiftTitle");
+		Label(gift, "gifttitle");
+		Label(gift, "giftinfo");
 		Button(gift, "dontBtn", "Update");
 
 		Label(Obj("fbCanvas").transform, "fbIntText");
