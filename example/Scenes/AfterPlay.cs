@@ -4,21 +4,11 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-	/// <summary>The game's cameras carry adscript, unityanalytics and configscript.</summary>
-	static GameObject AfterPlayCamera()
-	{
-		GameObject cam = MainCamera();
-		With<adscript>(cam);
-		With<unityanalytics>(cam);
-		With<configscript>(cam);
-		return cam;
-	}
-
 	// Scene 2 (middleLayerscript's lost branch): both canvases and the offer's four buttons start
 	// active, since CanvasInit finds them before it hides them.
 	static void Lost()
 	{
-		AfterPlayCamera();
+		GameCamera();
 		Sound("click");
 		Transform canv = Obj("Canvas").transform;
 		Label(canv, "doneLevel");
@@ -37,7 +27,7 @@ public static partial class Scenes
 	// Scene 4: the unlock message (winmenuscript).
 	static void Unlock()
 	{
-		AfterPlayCamera();
+		GameCamera();
 		Sound("click");
 		Sound("winmusic");
 		Transform canv = Obj("Canvas").transform;
@@ -50,7 +40,7 @@ public static partial class Scenes
 	// Scene 9: the market (marketscript); its three canvases and adwatch start active.
 	static void Market()
 	{
-		AfterPlayCamera();
+		GameCamera();
 		Sound("click");
 		Transform canv = Obj("Canvas").transform;
 		Button(canv, "urScore");
@@ -73,7 +63,7 @@ public static partial class Scenes
 	// Scene 8: the awards (achievementscript); both canvases start active.
 	static void Awards()
 	{
-		AfterPlayCamera();
+		GameCamera();
 		GameObject btn = Obj("awardBtn");
 		With<Image>(btn);
 		Label(btn.transform, "awardBtnTxt", "medals");

@@ -6,10 +6,7 @@ public static partial class Scenes
 {
 	static void Leaderboard()
 	{
-		GameObject cam = MainCamera();
-		With<adscript>(cam);
-		With<unityanalytics>(cam);
-		With<configscript>(cam);
+		GameObject cam = GameCamera();
 		rankingscript ranking = With<rankingscript>(cam);
 		Sound("click");
 

@@ -90,4 +90,14 @@ public static partial class Scenes
 		With<Camera>(cam).orthographicSize = size;
 		return cam;
 	}
+
+	/// <summary>The game's cameras also carry adscript, unityanalytics and configscript.</summary>
+	public static GameObject GameCamera(float x = 0, float y = 0)
+	{
+		GameObject cam = MainCamera(x, y);
+		With<adscript>(cam);
+		With<unityanalytics>(cam);
+		With<configscript>(cam);
+		return cam;
+	}
 }

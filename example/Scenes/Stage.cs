@@ -12,10 +12,7 @@ public static partial class Scenes
 	static void Stage()
 	{
 		StageInfo info = helperscript.GetStage(helperscript.currentStageIndex == -1 ? 55 : helperscript.currentStageIndex);
-		GameObject cam = MainCamera((info.box.x - 1) * 0.27f / 2, info.box.y * 0.27f / 2);
-		With<adscript>(cam);
-		With<unityanalytics>(cam);
-		With<configscript>(cam);
+		GameObject cam = GameCamera((info.box.x - 1) * 0.27f / 2, info.box.y * 0.27f / 2);
 		With<PerlinShake>(cam);
 		wallscript wall = With<wallscript>(cam);
 		With<SpriteRenderer>(Obj("background", null, 0, 0, "backGround"));

@@ -12,10 +12,7 @@ public static partial class Scenes
 	// shop's msg on featCanvas (the page at x = 7 that GotoGetFeat clears it on).
 	static void Title()
 	{
-		GameObject cam = MainCamera();
-		With<adscript>(cam);
-		With<unityanalytics>(cam);
-		With<configscript>(cam);
+		GameObject cam = GameCamera();
 		GameObject player = Obj("singelton");
 		With<AudioSource>(player);
 		With<singeltonscript>(player);
