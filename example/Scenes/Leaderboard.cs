@@ -25,7 +25,6 @@ public static partial class Scenes
 		Button(canvas.transform, "menuBtn", "Menu");
 
 		GameObject nameCanvas = Obj("NameCanvas");
-		Label(nameCanvas.transform, "nameTitle", "Enter your name for the world ranking");
 		Field(nameCanvas.transform, "InputField");
 		Label(nameCanvas.transform, "extMsg");
 		Button(nameCanvas.transform, "enterBtn", "Submit");
