@@ -7,7 +7,6 @@ public class AfterPlayTests
 {
 	static void SetRounds(int n) { helperscript.BallCountChange(n - helperscript.BallCount()); }
 
-	static bool Shown(string name) { return GameObject.Find(name) != null; }
 
 	/// <summary>Stage index i played and lost: the stage loads the lost screen as it does.</summary>
 	static void LoseStage(int i)
@@ -49,8 +48,8 @@ public class AfterPlayTests
 		SetRounds(rounds);
 		helperscript.lostStageCount = lossesBefore;
 		TestGame.Run("load 2", "frames 1");
-		Assert.Equal(offer, Shown("CanvasOffer"));
-		Assert.Equal(!offer, Shown("Canvas"));
+		Assert.Equal(offer, TestGame.Shown("CanvasOffer"));
+		Assert.Equal(!offer, TestGame.Shown("Canvas"));
 		Assert.Equal(offer ? 0 : lossesBefore + 1, helperscript.lostStageCount);
 	}
 
@@ -63,11 +62,11 @@ public class AfterPlayTests
 		helperscript.score = 120;
 		helperscript.UpdateToConfigValues();
 		LoseStage(3);
-		Assert.True(Shown("yesBtn") && !Shown("okBtn"));
+		Assert.True(TestGame.Shown("yesBtn") && !TestGame.Shown("okBtn"));
 		TestGame.Run("click middleLayerscript.YesClick");
 		Assert.Equal("Consecutive fire Offer", TestGame.Text("header"));
 		Assert.Equal("Give 50 coins and get 5 non stop fire rounds. (You have total:120 coins)", TestGame.Text("content"));
-		Assert.True(Shown("okBtn") && !Shown("yesBtn"));
+		Assert.True(TestGame.Shown("okBtn") && !TestGame.Shown("yesBtn"));
 		TestGame.Run("click middleLayerscript.TakingHelp", "wait 2");
 		Assert.Equal(1, Application.loadedLevel);
 		Assert.Equal(70, helperscript.score);
@@ -81,7 +80,7 @@ public class AfterPlayTests
 		helperscript.score = 100;
 		helperscript.lostStageCount = 2;
 		TestGame.Run("load 2", "frames 1", "click middleLayerscript.NoClick");
-		Assert.True(Shown("Canvas") && !Shown("CanvasOffer"));
+		Assert.True(TestGame.Shown("Canvas") && !TestGame.Shown("CanvasOffer"));
 		Assert.Equal(100, helperscript.score);
 	}
 
@@ -98,7 +97,7 @@ public class AfterPlayTests
 			FB.Account = "7:Ann Lee"; FB.Friends = "11:Bo,12:Cy";
 			TestGame.Run("click winmenuscript.FaceBookInvite");
 			Assert.Equal("Thanks for inviting friends.", TestGame.Text("backLoad"));
-			Assert.False(Shown("inviteBtn"));
+			Assert.False(TestGame.Shown("inviteBtn"));
 		}
 		finally { FB.Account = account; FB.Friends = friends; FB.IsLoggedIn = false; }
 	}
@@ -152,7 +151,7 @@ public class AfterPlayTests
 		Assert.Equal(" : 1", TestGame.Text("countMsl"));
 		Assert.Contains("missile:1", helperscript.GetConfig().features);
 		TestGame.Run("click marketscript.Back");
-		Assert.True(Shown("getbasicCanvas") && !Shown("getFeatCanvas"));
+		Assert.True(TestGame.Shown("getbasicCanvas") && !TestGame.Shown("getFeatCanvas"));
 		TestGame.Run("click marketscript.Back", "frames 1");
 		Assert.Equal(0, Application.loadedLevel);
 	}
@@ -201,7 +200,7 @@ public class AfterPlayTests
 		TestGame.Run("click marketscript.ShowAds");
 		Assert.Equal("Free 300 coins!", TestGame.Text("msg"));
 		Assert.Equal(310, helperscript.score);
-		Assert.False(Shown("adwatch"));
+		Assert.False(TestGame.Shown("adwatch"));
 	}
 
 	[Theory]
@@ -213,7 +212,7 @@ public class AfterPlayTests
 		TestGame.Fresh(free);
 		helperscript.lastAdDT = DateTime.Now.AddMinutes(-minutesAgo);
 		TestGame.Run("click titlescript.GetFeatures", "frames 1");
-		Assert.Equal(shown, Shown("adwatch"));
+		Assert.Equal(shown, TestGame.Shown("adwatch"));
 	}
 
 	[Fact]
@@ -221,12 +220,12 @@ public class AfterPlayTests
 	{
 		TestGame.Fresh();
 		TestGame.Run("load 8", "frames 1");
-		Assert.True(Shown("badgeCanvas") && !Shown("medalCanvas"));
+		Assert.True(TestGame.Shown("badgeCanvas") && !TestGame.Shown("medalCanvas"));
 		TestGame.Run("click achievementscript.DynamicBtn");
-		Assert.True(Shown("medalCanvas") && !Shown("badgeCanvas"));
+		Assert.True(TestGame.Shown("medalCanvas") && !TestGame.Shown("badgeCanvas"));
 		Assert.Equal("awards", TestGame.Text("awardBtnTxt"));
 		TestGame.Run("click achievementscript.DynamicBtn");
-		Assert.True(Shown("badgeCanvas") && !Shown("medalCanvas"));
+		Assert.True(TestGame.Shown("badgeCanvas") && !TestGame.Shown("medalCanvas"));
 		Assert.Equal("medals", TestGame.Text("awardBtnTxt"));
 		TestGame.Run("click achievementscript.Menu", "frames 1");
 		Assert.Equal(0, Application.loadedLevel);

@@ -6,7 +6,6 @@ using Xunit;
 
 public class MapMenuStoryTests
 {
-	static bool Shown(string name) { return GameObject.Find(name) != null; }
 
 	static string F(float v) { return v.ToString(CultureInfo.InvariantCulture); }
 
@@ -41,11 +40,11 @@ public class MapMenuStoryTests
 		TestGame.Fresh();
 		helperscript.GetConfig().score = 2500;
 		TestGame.Run("load 6", "frames 1");
-		Assert.False(Shown("cann1"));
+		Assert.False(TestGame.Shown("cann1"));
 		TestGame.Run("click middleLayerscript.GotoMarket", "frames 1", "click marketscript.UnlockHeavy", "click marketscript.Back", "frames 1");
 		TestGame.Run("click middleLayerscript.DesertStages @ButtonDsrt");
-		Assert.False(Shown("hLock"));
-		Assert.True(Shown("oLock") && Shown("pLock"));
+		Assert.False(TestGame.Shown("hLock"));
+		Assert.True(TestGame.Shown("oLock") && TestGame.Shown("pLock"));
 		TestGame.Run("click middleLayerscript.CannonSelect @cann2", "click middleLayerscript.BallSelect @ball3");
 		Assert.Equal(420, helperscript.cannConn.panSpeed);
 		Assert.Equal(3, helperscript.cannConn.ball);
@@ -128,11 +127,11 @@ public class MapMenuStoryTests
 		helperscript.SaveAvailableStage(reached);
 		helperscript.SetBonusLevel(bonus);
 		TestGame.Run("load 6", "frames 1");
-		Assert.Equal(forest, Shown("ButtonFsrt"));
-		Assert.Equal(forest, Shown("emptyfrst"));
-		Assert.Equal(!forest, Shown("lockImg"));
-		Assert.Equal(bonusShown > 0, Shown("bonus1"));
-		Assert.Equal(bonusShown > 1, Shown("bonus2"));
+		Assert.Equal(forest, TestGame.Shown("ButtonFsrt"));
+		Assert.Equal(forest, TestGame.Shown("emptyfrst"));
+		Assert.Equal(!forest, TestGame.Shown("lockImg"));
+		Assert.Equal(bonusShown > 0, TestGame.Shown("bonus1"));
+		Assert.Equal(bonusShown > 1, TestGame.Shown("bonus2"));
 	}
 
 	[Theory]

@@ -11,7 +11,6 @@ using Xunit;
 
 public class StageExtrasTests
 {
-	static bool Shown(string name) { return GameObject.Find(name) != null; }
 	static string Text(string name) { return TestGame.Text(name); }
 	static Vector2 At(string name) { return GameObject.Find(name).transform.position; }
 	static cannonscript Cannon { get { return GameObject.Find("cannon").GetComponent<cannonscript>(); } }
@@ -47,7 +46,7 @@ public class StageExtrasTests
 	{
 		Aim(At("enemy"));
 		TestGame.Run("click cannonscript.Fire", "wait 5");
-		Assert.True(Shown("winCanvas"));
+		Assert.True(TestGame.Shown("winCanvas"));
 	}
 
 	static void Features(params string[] toggles)
@@ -63,7 +62,7 @@ public class StageExtrasTests
 		Play(2, score: 400, features: "laser,shots2:0,laser2:0,missile:0");
 		helperscript.wonStageCount = 4;
 		Win();
-		Assert.True(Shown("NameCanvas"));
+		Assert.True(TestGame.Shown("NameCanvas"));
 		TestGame.Run("click cannonscript.EnterName");
 		Assert.Equal("Please Enter Your Name!", Text("extMsg"));
 		TestGame.Run("type InputField Ann");
@@ -72,7 +71,7 @@ public class StageExtrasTests
 		finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
 		Assert.Equal("Please connect to internet!", Text("extMsg"));
 		TestGame.Run("click cannonscript.EnterName", "wait 1");
-		Assert.False(Shown("NameCanvas"));
+		Assert.False(TestGame.Shown("NameCanvas"));
 		Assert.Equal("Ann", WebServers.Board.Single(e => e.UId == helperscript.GetUId()).Name);
 
 		TestGame.Run("click cannonscript.TwitterShare");
@@ -125,20 +124,20 @@ public class StageExtrasTests
 		Play(2);
 		TestGame.Run("click cannonscript.Config");
 		Assert.Equal(0, Time.timeScale);
-		Assert.False(Shown("Canvas"));
+		Assert.False(TestGame.Shown("Canvas"));
 		Assert.Equal("On", helperscript.GetButtonText("musicBtn"));
 		Assert.Equal(1f, GameObject.Find("Slider").GetComponent<Slider>().value);
 		Assert.Equal(0f, singeltonscript.instance.audio.volume);
 		TestGame.Run("click configscript.Sound", "click configscript.OnValueChanged 3", "click cannonscript.Config");
 		Assert.Equal(1, Time.timeScale);
-		Assert.False(Shown("configCanvas"));
+		Assert.False(TestGame.Shown("configCanvas"));
 		Assert.False(helperscript.GetConfig().music);
 		Assert.Equal(3f, helperscript.GetConfig().cannon.turretSpeed);
 		TestGame.Run("click cannonscript.Config", "click cannonscript.Replay", "wait 1");
 		Assert.Equal(1, Time.timeScale);
-		Assert.True(Shown("Canvas"));
+		Assert.True(TestGame.Shown("Canvas"));
 		TestGame.Run("click configscript.MainMenu");
-		Assert.True(Shown("Canvas"));
+		Assert.True(TestGame.Shown("Canvas"));
 		TestGame.Run("click cannonscript.Config", "click cannonscript.Back", "wait 1");
 		Assert.Equal(3, Application.loadedLevel);
 		helperscript.currentStageIndex = 31;
@@ -162,8 +161,8 @@ public class StageExtrasTests
 		Assert.Equal(1, Time.timeScale);
 		Assert.Equal("3", helperscript.GetButtonText("shotCounter"));
 		Assert.Equal(40, helperscript.cannConn.laserLimit);
-		Assert.True(Shown("ButtonFire2"));
-		Assert.False(Shown("ButtonFire"));
+		Assert.True(TestGame.Shown("ButtonFire2"));
+		Assert.False(TestGame.Shown("ButtonFire"));
 		Assert.Equal(new[] { "shots2:2", "laser2:0", "missile:0" }, helperscript.GetConfig().features.Take(3));
 		bool laser = Cannon.isLaserOpen;
 		Features("LaserToggle");
@@ -211,7 +210,7 @@ public class StageExtrasTests
 		Features("MissileToggle");
 		Aim(At("enemy"));
 		TestGame.Run("click cannonscript.MissileFire", "wait 5");
-		Assert.True(Shown("winCanvas"));
+		Assert.True(TestGame.Shown("winCanvas"));
 		Assert.False(helperscript.GetFeatures(false).IsMissile);
 		Assert.Equal(1, helperscript.GetFeatures(false).CountMissile);
 		Assert.Equal(9999, helperscript.BallCount());
@@ -243,10 +242,10 @@ public class StageExtrasTests
 		TestGame.Run("click cannonscript.AdForFullRefill");
 		Assert.Equal(30, helperscript.GetConfig().ballCount);
 		Assert.Equal(1, Time.timeScale);
-		Assert.True(Shown("Canvas"));
+		Assert.True(TestGame.Shown("Canvas"));
 		Play(3, score: 100, rounds: 0);
 		Assert.Equal(30, helperscript.BallCount());
-		Assert.True(Shown("Canvas"));
+		Assert.True(TestGame.Shown("Canvas"));
 	}
 
 	// rounds, coins -> the offer; rounds and coins after BuyFromTimer
@@ -263,7 +262,7 @@ public class StageExtrasTests
 		TestGame.Run("click cannonscript.BuyFromTimer");
 		Assert.Equal(after, helperscript.BallCount());
 		Assert.Equal(left, helperscript.score);
-		Assert.Equal(after > rounds, Shown("Canvas"));
+		Assert.Equal(after > rounds, TestGame.Shown("Canvas"));
 		if (after == rounds) Assert.Equal("You don't have enough score", Text("adexception"));
 	}
 
@@ -293,7 +292,7 @@ public class StageExtrasTests
 		PlayerPrefs.SetInt("PlayCount", 2);
 		helperscript.SetBonusLevel(free ? 0 : 1);
 		Aim(At("cannon") + new Vector2(1, 0));
-		for (int i = 0; i < 1500 && !Shown("adOptionCanvas"); i++) TestGame.Run("click cannonscript.Fire");
+		for (int i = 0; i < 1500 && !TestGame.Shown("adOptionCanvas"); i++) TestGame.Run("click cannonscript.Fire");
 		Assert.Equal("5", Text("adTime"));
 		TestGame.Run(answer ?? "wait 5.5");
 		if (answer == null) Assert.Equal("0", Text("adTime"));
@@ -301,7 +300,7 @@ public class StageExtrasTests
 		TestGame.Run("wait 1");
 		Assert.Equal(scene, Application.loadedLevel);
 		if (scene == 2) return;
-		Assert.True(Shown("Canvas"));
+		Assert.True(TestGame.Shown("Canvas"));
 		Assert.Equal(-1, helperscript.GameStatus);
 		Assert.Equal(free ? 100 : 50, helperscript.score);
 	}

@@ -10,7 +10,6 @@ public class StageTests
 {
 	static string F(float v) { return v.ToString(CultureInfo.InvariantCulture); }
 
-	static bool Shown(string name) { return GameObject.Find(name) != null; }
 
 	static Transform Cannon { get { return GameObject.Find("cannon").transform; } }
 
@@ -29,7 +28,7 @@ public class StageTests
 	static void FireAndWait()
 	{
 		TestGame.Run("click cannonscript.Fire");
-		for (int i = 0; i < 900 && Shown("cannonball"); i++) Engine.Frame();
+		for (int i = 0; i < 900 && TestGame.Shown("cannonball"); i++) Engine.Frame();
 		TestGame.Run("wait 2");
 	}
 
@@ -64,10 +63,10 @@ public class StageTests
 		helperscript.currentStageIndex = 0;
 		TestGame.Run("load 1", "wait 1");
 		Assert.Equal(0, Time.timeScale);
-		Assert.True(Shown("introCanvas") && !Shown("Canvas"));
+		Assert.True(TestGame.Shown("introCanvas") && !TestGame.Shown("Canvas"));
 		TestGame.Run("click cannonscript.HideIntro");
 		Assert.Equal(1, Time.timeScale);
-		Assert.False(Shown("introCanvas"));
+		Assert.False(TestGame.Shown("introCanvas"));
 		Assert.StartsWith("Touch or drag to rotate", GameObject.FindWithTag("msg").GetComponentInChildren<TextMesh>().text);
 		Vector3 hand = GameObject.FindWithTag("hands").transform.position;
 		TestGame.Run("frames 10");
@@ -115,7 +114,7 @@ public class StageTests
 		Assert.Equal(9998, helperscript.BallCount());
 		Assert.Equal(9998, helperscript.GetConfig().ballCount);
 		Assert.Equal("1", helperscript.GetButtonText("shotCounter"));
-		Assert.True(Shown("flash(Clone)"));
+		Assert.True(TestGame.Shown("flash(Clone)"));
 		TestGame.Run("wait 1");
 		Assert.True(ball.GetComponent<Rigidbody2D>().velocity.y < 0);
 		Assert.InRange(ball.transform.position.y, 0.5f, 5.4f);
@@ -132,9 +131,9 @@ public class StageTests
 		Touch(2.50f, 2.14f);
 		TestGame.Run("click cannonscript.Fire", "wait 1");
 		Assert.Equal("ruin", GameObject.Find("enemy").transform.GetChild(0).GetComponent<SpriteRenderer>().sprite.name);
-		Assert.False(Shown("winCanvas"));
+		Assert.False(TestGame.Shown("winCanvas"));
 		TestGame.Run("wait 1.5");
-		Assert.True(Shown("winCanvas") && !Shown("Canvas"));
+		Assert.True(TestGame.Shown("winCanvas") && !TestGame.Shown("Canvas"));
 		Assert.Equal("Stars : 3", TestGame.Text("starCounter"));
 		Assert.Equal("Level : 2", TestGame.Text("doneLevel"));
 		Assert.Equal(25, helperscript.score);
@@ -155,7 +154,7 @@ public class StageTests
 		Stage(6);
 		Touch(4.05f, 1.47f);
 		FireAndWait();
-		Assert.True(Shown("winCanvas"));
+		Assert.True(TestGame.Shown("winCanvas"));
 		Assert.Equal(5, helperscript.GameStatus);
 		Assert.Equal(0, helperscript.CurrentBonusIndex);
 	}
@@ -179,7 +178,7 @@ public class StageTests
 		TestGame.Fresh();
 		Stage(1);
 		TestGame.Run("click cannonscript.Fire");
-		for (int i = 0; i < 900 && !Shown("explosion(Clone)"); i++) Engine.Frame();
+		for (int i = 0; i < 900 && !TestGame.Shown("explosion(Clone)"); i++) Engine.Frame();
 		TestGame.Run("frames 1");
 		PerlinShake shake = Camera.main.GetComponent<PerlinShake>();
 		Assert.True(shake.testRotation);
@@ -208,7 +207,7 @@ public class StageTests
 		TestGame.Run("wait 3");
 		Assert.Equal("Stars : " + stars, TestGame.Text("starCounter"));
 		Assert.Equal(score, helperscript.score);
-		Assert.Equal(new[] { stars > 0, stars > 1, stars > 2 }, new[] { Shown("star1"), Shown("star2"), Shown("star3") });
+		Assert.Equal(new[] { stars > 0, stars > 1, stars > 2 }, new[] { TestGame.Shown("star1"), TestGame.Shown("star2"), TestGame.Shown("star3") });
 	}
 
 	[Fact]
@@ -295,7 +294,7 @@ public class StageTests
 		Touch(4.61f, 0.883f);
 		for (int i = 0; i < misses; i++) FireAndWait();
 		TestGame.Run("frames 1");
-		string shown = Application.loadedLevel == 2 ? "lost" : Shown("adOptionCanvas") ? "ad offer" : TestGame.Text("zoomMessage");
+		string shown = Application.loadedLevel == 2 ? "lost" : TestGame.Shown("adOptionCanvas") ? "ad offer" : TestGame.Text("zoomMessage");
 		Assert.Equal(end, shown);
 	}
 }

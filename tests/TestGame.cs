@@ -40,4 +40,6 @@ public static class TestGame
 	}
 
 	public static string Text(string name) { return helperscript.GetText(name); }
+
+	public static bool Shown(string name) { return GameObject.Find(name) != null; }
 }

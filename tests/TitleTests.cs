@@ -10,7 +10,6 @@ using Xunit;
 
 public class TitleTests
 {
-	static bool Shown(string name) { return GameObject.Find(name) != null; }
 	static string Label(string button) { return helperscript.GetButtonText(button); }
 
 	/// <summary>A fresh start past the loader.</summary>
@@ -43,9 +42,9 @@ public class TitleTests
 	{
 		string dir = TestGame.Fresh();
 		TestGame.Run("wait 1");
-		Assert.True(Shown("loading"));
+		Assert.True(TestGame.Shown("loading"));
 		TestGame.Run("wait 1");
-		Assert.False(Shown("loading"));
+		Assert.False(TestGame.Shown("loading"));
 		Assert.True(File.Exists(Path.Combine(dir, "bnbconfig.txt")));
 		Assert.Equal("0", Label("urScore"));
 		Assert.Equal("9999", Label("urFire"));
@@ -71,14 +70,14 @@ public class TitleTests
 		helperscript.SetVersion(61);
 		TestGame.Restart(dir);
 		TestGame.Run("wait 2");
-		Assert.True(Shown("giftCanvas"));
+		Assert.True(TestGame.Shown("giftCanvas"));
 		Assert.Equal(2, helperscript.GetFeatures(false).CountLaser2);
 		Assert.Equal(2, helperscript.GetFeatures(false).CountMissile);
 		Assert.Equal(3, PlayerPrefs.GetInt("Stage"));
 		Assert.Equal(62, helperscript.GetVersion());
 		TestGame.Run("click titlescript.HideGiftBox");
-		Assert.False(Shown("giftCanvas"));
-		Assert.True(Shown("Canvas"));
+		Assert.False(TestGame.Shown("giftCanvas"));
+		Assert.True(TestGame.Shown("Canvas"));
 	}
 
 	// 0: GetVersion is answered with JSON (the geo lookup's), which doesn't parse as the XML reply.
@@ -100,8 +99,8 @@ public class TitleTests
 			TestGame.Run("load 0", "wait 2");
 		}
 		finally { WebServers.Version = old; helperscript.GameServerAPI = api; }
-		Assert.Equal(popup, Shown("giftCanvas"));
-		Assert.Equal(!popup, Shown("Canvas"));
+		Assert.Equal(popup, TestGame.Shown("giftCanvas"));
+		Assert.Equal(!popup, TestGame.Shown("Canvas"));
 		Assert.Equal(62, helperscript.GetVersion());
 		if (!popup) return;
 		Assert.Equal("New update Available", TestGame.Text("customgiftTitle"));
@@ -126,7 +125,7 @@ public class TitleTests
 		Assert.Equal(0f, singeltonscript.instance.audio.volume);
 		TestGame.Run("click titlescript.Menu", "wait 2");
 		Assert.InRange(cam.position.x, -0.15f, 0.05f);
-		Assert.True(Shown("Canvas"));
+		Assert.True(TestGame.Shown("Canvas"));
 
 		TestGame.Restart(dir);
 		Assert.False(helperscript.music);
@@ -148,15 +147,15 @@ public class TitleTests
 	{
 		Title(free);
 		TestGame.Run("click titlescript.More", "wait 1");
-		Assert.True(Shown("moreCanvas"));
+		Assert.True(TestGame.Shown("moreCanvas"));
 		TestGame.Run("click titlescript.Help", "wait 1");
 		Assert.Equal(free ? staticdatascript.HelpText_free : staticdatascript.HelpText_Paid, TestGame.Text("helpTxt"));
 		TestGame.Run("escape", "wait 1", "click titlescript.Credits", "wait 1");
-		Assert.True(Shown("CreditCanvas"));
+		Assert.True(TestGame.Shown("CreditCanvas"));
 		TestGame.Run("escape", "wait 1", "click titlescript.Features", "wait 1");
-		Assert.True(Shown("featCanvas"));
+		Assert.True(TestGame.Shown("featCanvas"));
 		TestGame.Run("escape", "wait 1", "escape", "wait 2");
-		Assert.True(Shown("Canvas"));
+		Assert.True(TestGame.Shown("Canvas"));
 		Assert.False(Engine.QuitRequested);
 		TestGame.Run("escape");
 		Assert.True(Engine.QuitRequested);
@@ -202,12 +201,12 @@ public class TitleTests
 			Assert.Equal("Free Rounds awarded!", TestGame.Text("waitTimer"));
 			return;
 		}
-		Assert.True(Shown("timerCanvas"));
+		Assert.True(TestGame.Shown("timerCanvas"));
 		Assert.StartsWith("14:", TestGame.Text("remTimer"));
 		TestGame.Run("click titlescript.ShowAds");
 		Assert.Equal(15, helperscript.BallCount());
 		Assert.Equal("15 Rounds awarded !", TestGame.Text("waitTimer"));
-		Assert.True(Shown("Canvas"));
+		Assert.True(TestGame.Shown("Canvas"));
 	}
 
 	[Theory]
@@ -252,14 +251,14 @@ public class TitleTests
 		PlayerPrefs.SetInt("Stage", 5);
 		helperscript.GameStatus = -1;
 		TestGame.Run("click titlescript.Play", "click middleLayerscript.Quit", "wait 1");
-		Assert.True(Shown("rateCanvas"));
+		Assert.True(TestGame.Shown("rateCanvas"));
 		int rounds = helperscript.BallCount();
 		TestGame.Run("click titlescript.Rate");
 		Assert.Contains("play.google.com", Application.OpenedURLs.Last());
 		TestGame.Run("wait 2");
 		Assert.Equal(rounds + 20, helperscript.BallCount());
 		Assert.Equal("20 Rounds awarded !", TestGame.Text("waitTimer"));
-		Assert.False(Shown("rateCanvas"));
+		Assert.False(TestGame.Shown("rateCanvas"));
 		Application.internetReachability = NetworkReachability.NotReachable;
 		try { TestGame.Run("click titlescript.Rate"); }
 		finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
@@ -289,7 +288,7 @@ public class TitleTests
 		Title();
 		Survey("opt2", "more levels", "a friend");
 		Assert.Equal("Thank you , we will consider your views", TestGame.Text("waitTimer"));
-		Assert.False(Shown("feedbackCanvas"));
+		Assert.False(TestGame.Shown("feedbackCanvas"));
 		string screen = "FeedBack:Average,more levels,a friend";
 		for (int i = 0; i < 50 && !WebServers.Hits.ToArray().Any(h => h.Fields.ContainsValue(screen)); i++) System.Threading.Thread.Sleep(100);
 		Assert.Contains(WebServers.Hits.ToArray(), h => h.Fields["t"] == "screenview" && h.Fields["cd"] == screen);
