@@ -172,11 +172,10 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float unscaledTime { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float timeScale = 1f;
-		internal static void Reset() { time = 0; deltaTime = 0; unscaledTime = 0; frameCount = 0; timeScale = 1f; }
-		internal static void Advance() { frameCount++; unscaledTime += Engine.FrameTime; deltaTime = Engine.FrameTime * timeScale; time += deltaTime; }
+		internal static void Reset() { time = 0; deltaTime = 0; frameCount = 0; timeScale = 1f; }
+		internal static void Advance() { frameCount++; deltaTime = Engine.FrameTime * timeScale; time += deltaTime; }
 	}
 
 	public enum RuntimePlatform { Android, WindowsWebPlayer, OSXWebPlayer }
@@ -235,7 +234,6 @@ namespace UnityEngine
 		public static void Move(Vector2 screen) { if (touches.Count > 0) touches[0] = new Touch { position = screen, phase = TouchPhase.Moved }; }
 		public static void Release() { if (touches.Count > 0) { touches[0] = new Touch { position = touches[0].position, phase = TouchPhase.Ended }; mouseUp = true; } }
 		public static void PressKey(KeyCode key) { keysDown.Add(key); }
-		public static bool Touching { get { return touches.Count > 0; } }
 
 		internal static void Clear() { touches.Clear(); keysDown.Clear(); mouseUp = false; }
 		internal static void EndFrame()
