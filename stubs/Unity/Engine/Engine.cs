@@ -72,7 +72,7 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
-		/// <summary>Frames until this many seconds of game time have passed (or unscaled frames when paused).</summary>
+		/// <summary>Frames of 1/60 s for this many seconds (so it ends when time is paused too).</summary>
 		public static void Wait(float seconds)
 		{
 			int frames = (int)Math.Ceiling(seconds / FrameTime);
