@@ -69,6 +69,8 @@ public class ProgressTests
 		Assert.Equal(Guid.Parse(PlayerPrefs.GetString("clientID")), Entry().Guid);
 
 		Progress(90, 3, 2);
+		WebServers.Stop();
+		WebServers.Start();
 		TestGame.Restart(dir);
 		TestGame.Run("wait 2", "click configscript.LeaderBoard", "frames 2");
 		Assert.Null(GameObject.Find("NameCanvas"));
@@ -76,6 +78,11 @@ public class ProgressTests
 		Assert.Equal(2, Entry().Stages);
 		TestGame.Run("escape", "frames 1");
 		Assert.Equal(0, Application.loadedLevel);
+
+		Title();
+		Progress(60, 3);
+		board = EnterName("Bob31");
+		Assert.Matches(@"name\d+: Ann31(.|\n)*name\d+: Bob31", board);
 	}
 
 	[Fact]

@@ -16,7 +16,11 @@ public static class TestGame
 		.Where(f => !f.IsLiteral && !f.IsInitOnly).ToArray();
 	static readonly object[] firstValues = statics.Select(f => f.GetValue(null)).ToArray();
 
-	static TestGame() { WebServers.Start(); }
+	static TestGame()
+	{
+		WebServers.BoardFile = Path.Combine(Path.GetTempPath(), "bnbtest-board-" + Guid.NewGuid().ToString("N") + ".json");
+		WebServers.Start();
+	}
 
 	/// <summary>Starts the game on a new data folder (scene 0), the paid build unless free.</summary>
 	public static string Fresh(bool free = false)

@@ -2,7 +2,8 @@
 // (clients3.google.com/generate_204), the game server at helperscript.GameServerAPI (GetVersion,
 // GetTopTen, WholeEntry, UpdateEntry), the geo lookup (ip-api.com/json) and the analytics collect
 // address. One HttpListener on a free loopback port, made the process's HTTP proxy, so the game's
-// addresses stay as written; it answers requests from this machine only.
+// addresses stay as written; it answers requests from this machine only. The game server's board
+// is kept in one file that every run and every data folder shares.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,29 +31,37 @@ public static class WebServers
 	public static int Version = int.TryParse(Environment.GetEnvironmentVariable("SERVER_VERSION"), out int v) ? v : 62;
 	public static string Message = Environment.GetEnvironmentVariable("SERVER_MESSAGE") ?? "A new version is available.";
 	public static string GeoPlace = Environment.GetEnvironmentVariable("GEO_PLACE") ?? "London;United Kingdom;GB";
+	// Setting: the game server's board file (env SERVER_BOARD), outside any data folder.
+	public static string BoardFile = Environment.GetEnvironmentVariable("SERVER_BOARD")
+		?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "bnb-server", "board.json");
 
 	// The game server's board (keyed by UId) and every other request (analytics hits and the rest).
 	public static readonly List<FirstEntry> Board = new List<FirstEntry>();
 	public static readonly List<Hit> Hits = new List<Hit>();
-	public static int Port { get; private set; }
 
 	static HttpListener listener;
 	static IWebProxy oldProxy, oldWebProxy;
 
-	// Starts the service on a free port and makes it the process's HTTP proxy; returns the port.
-	public static int Start()
+	// Reads the board from its file, starts the service on a free port and makes it the process's HTTP proxy.
+	public static void Start()
 	{
-		if (listener != null) return Port;
+		if (listener != null) return;
+		lock (Board)
+		{
+			Board.Clear();
+			if (File.Exists(BoardFile)) Board.AddRange(JsonSerializer.Deserialize<List<FirstEntry>>(File.ReadAllText(BoardFile)));
+		}
+		int port = 0;
 		for (int tries = 0; listener == null; tries++)
 		{
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
 			var l = new HttpListener();
 			// A proxied request carries the absolute address of its host, which only a wildcard host matches.
 			l.Prefixes.Add("http://*:" + port + "/");
-			try { l.Start(); listener = l; Port = port; }
+			try { l.Start(); listener = l; }
 			catch (HttpListenerException) { if (tries > 5) throw; }
 		}
 		HttpListener running = listener;
@@ -68,8 +77,7 @@ public static class WebServers
 		// WebClient takes WebRequest.DefaultWebProxy, which copies HttpClient.DefaultProxy once only.
 		oldProxy = HttpClient.DefaultProxy;
 		oldWebProxy = WebRequest.DefaultWebProxy;
-		HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Port + "/");
-		return Port;
+		HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port + "/");
 	}
 
 	public static void Stop()
@@ -184,6 +192,8 @@ public static class WebServers
 					e.Version = Int(f, "Version");
 					e.Stages = Int(f, "Stages");
 					e.Stars = Int(f, "Stars");
+					Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(BoardFile)));
+					File.WriteAllText(BoardFile, JsonSerializer.Serialize(Board));
 					return Reply(e.UId, null);
 				}
 			default:
