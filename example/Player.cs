@@ -25,12 +25,12 @@ public static class Player
 
 	public const string Help = "commands: load N | click script.Method [arg] [@object] | type field text | touch x y | drag x y | release | escape | wait seconds | frames n | show | quit";
 
-	/// <summary>One frame; when it loaded a scene, one more, so the new scene has started, as a
-	/// player sees it before touching it.</summary>
-	static void Frame()
+	/// <summary>One frame, with the given command in its Update phase; when it loaded a scene, one
+	/// more, so the new scene has started, as a player sees it before touching it.</summary>
+	static void Frame(Action update = null)
 	{
 		int built = Scenes.Built;
-		Engine.Frame();
+		Engine.Frame(update);
 		if (Scenes.Built != built) Engine.Frame();
 	}
 
@@ -80,17 +80,23 @@ public static class Player
 		if (m == null) return "no method " + w[1] + "\n";
 		EventSystem.current.currentSelectedGameObject = objName != null ? GameObject.Find(objName.Substring(1)) : script.gameObject;
 		object[] args = arg == null ? null : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
-		object result = m.Invoke(script, args);
-		if (result is System.Collections.IEnumerator) script.StartCoroutine((System.Collections.IEnumerator)result);
-		Frame();
+		Frame(() =>
+		{
+			object result = m.Invoke(script, args);
+			if (result is System.Collections.IEnumerator) script.StartCoroutine((System.Collections.IEnumerator)result);
+		});
 		return "";
 	}
 
-	/// <summary>What the screen shows: the scene, active canvases, texts, button labels, laser points.</summary>
+	/// <summary>What the screen shows: the scene, the camera, active canvases, texts, button labels
+	/// and colours, laser points.</summary>
 	public static string Show()
 	{
 		StringBuilder sb = new StringBuilder();
 		sb.AppendFormat("scene {0} ({1}), time x{2}\n", Application.loadedLevel, Application.loadedLevelName, Time.timeScale);
+		Camera cam = Camera.main;
+		if (cam != null) sb.AppendFormat("  camera at {0}{1}\n", (Vector2)cam.transform.position, cam.rect.width < 1 || cam.rect.height < 1
+			? string.Format(", rect x {0:F3} y {1:F3} width {2:F3} height {3:F3}", cam.rect.x, cam.rect.y, cam.rect.width, cam.rect.height) : "");
 		StageLine(sb);
 		foreach (GameObject d in GameObject.FindGameObjectsWithTag("dragon").Concat(GameObject.FindGameObjectsWithTag("monk")).Concat(new[] { GameObject.Find("bigMonk(Clone)") }).Where(o => o != null))
 			sb.AppendFormat("  {0} at {1} turned {2:F1}\n", d.name, (Vector2)d.transform.position, d.transform.eulerAngles.z);
@@ -99,8 +105,9 @@ public static class Player
 			if (go.transform.parent == null && go.name.ToLower().Contains("canvas")) sb.AppendFormat("[{0}]\n", go.name);
 			Text t = go.GetComponent<Text>();
 			if (t != null && t.text.Length > 0 && go.name != "Text") sb.AppendFormat("  {0}: {1}\n", go.name, t.text.Replace("\n", " / "));
-			if (go.GetComponent<Image>() != null && go.transform.Find("Text") != null)
-				sb.AppendFormat("  ({0}) {1}\n", go.name, go.transform.Find("Text").GetComponent<Text>().text);
+			Image img = go.GetComponent<Image>();
+			if (img != null && go.transform.Find("Text") != null)
+				sb.AppendFormat("  ({0}) {1}{2}\n", go.name, go.transform.Find("Text").GetComponent<Text>().text, img.color != Color.white ? " " + img.color : "");
 			Slider sl = go.GetComponent<Slider>();
 			if (sl != null) sb.AppendFormat("  {0}: {1}\n", go.name, sl.value);
 			AudioSource au = go.GetComponent<AudioSource>();

@@ -150,6 +150,17 @@ public class StageExtrasTests
 	}
 
 	[Fact]
+	public void BackWhileTheBallFliesLeavesTheNextStageReadyToFire()
+	{
+		Play(2);
+		Aim(At("enemy"));
+		TestGame.Run("click cannonscript.Fire", "frames 5", "click cannonscript.Back", "wait 1", "load 1", "wait 2");
+		Aim(At("enemy"));
+		TestGame.Run("click cannonscript.Fire", "frames 5");
+		Assert.True(TestGame.Shown("cannonball"));
+	}
+
+	[Fact]
 	public void J20_PowerUpsPauseOnTheirPanelAndApplyWhenItCloses()
 	{
 		Play(2, features: "shots2:4,laser2:1,missile:1");

@@ -50,9 +50,10 @@ namespace UnityEngine
 
 		internal static void RequestLoad(int level) { pendingLevel = level; }
 
-		/// <summary>One frame: Start, fixed steps with physics, Update, coroutines, animators, then
-		/// the end of the frame (destroys, scene load) and the input reset.</summary>
-		public static void Frame()
+		/// <summary>One frame: Start, fixed steps with physics, Update (the start's command first, as a
+		/// button press), coroutines, animators, then the end of the frame (destroys, scene load) and
+		/// the input reset.</summary>
+		public static void Frame(Action update = null)
 		{
 			Time.Advance();
 			StartPending();
@@ -63,6 +64,8 @@ namespace UnityEngine
 				foreach (MonoBehaviour mb in Live()) Call(mb, "FixedUpdate");
 				Physics2D.Simulate(FixedStep);
 			}
+			if (update != null)
+				try { update(); } catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 			foreach (MonoBehaviour mb in Live()) { if (!mb.started) continue; Call(mb, "Update"); }
 			foreach (MonoBehaviour mb in Live())
 				foreach (Coroutine c in mb.coroutines.ToArray()) if (Ready(c)) Step(c);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity Ads service (UnityEngine.Advertisements): Advertisement, ShowOptions,
 // ShowResult, with only the members the game's scripts call. No ad is shown: once initialized every
-// placement is ready, and Show ends the ad at once, Finished, or Skipped when SkipAds is set.
+// placement is ready unless NoAdReady is set, and Show ends the ad at once, Finished, or Skipped when
+// SkipAds is set.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -16,6 +17,8 @@ namespace UnityEngine.Advertisements
 	{
 		// Setting: ads end Skipped instead of Finished (env ADS_SKIP=1).
 		public static bool SkipAds = Environment.GetEnvironmentVariable("ADS_SKIP") == "1";
+		// Setting of the start: no ad is ready.
+		public static bool NoAdReady;
 		public static bool isSupported = true;
 		static bool initialized;
 
@@ -27,7 +30,7 @@ namespace UnityEngine.Advertisements
 
 		public static bool IsReady(string placementId)
 		{
-			return initialized;
+			return initialized && !NoAdReady;
 		}
 
 		public static void Show(string placementId, ShowOptions options)
