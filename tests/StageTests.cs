@@ -184,7 +184,7 @@ public class StageTests
 		Assert.True(shake.testRotation);
 		Assert.Equal(new[] { 1f, 2f, 10f }, new[] { shake.duration, shake.magnitude, shake.speed });
 		float most = 0;
-		for (int i = 0; i < 30; i++) { Engine.Frame(); most = System.Math.Max(most, Mathf.Abs(Mathf.Repeat(Camera.main.transform.eulerAngles.z + 180, 360) - 180)); }
+		for (int i = 0; i < 30; i++) { Engine.Frame(); most = System.Math.Max(most, System.Math.Abs(Mathf.Repeat(Camera.main.transform.eulerAngles.z + 180, 360) - 180)); }
 		Assert.InRange(most, 0.01f, 2f);
 		TestGame.Run("wait 1");
 		Assert.False(shake.testRotation);

@@ -81,12 +81,11 @@ namespace UnityEngine
 	{
 		public bool useWorldSpace;
 		public Vector3[] points = new Vector3[0];
-		public Color startColor, endColor;
-		public float startWidth, endWidth;
+		public float startWidth;
 		public void SetVertexCount(int count) { Array.Resize(ref points, count); }
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+		public void SetWidth(float start, float end) { startWidth = start; }
+		public void SetColors(Color start, Color end) { }
 		internal override void Reset() { base.Reset(); points = (Vector3[])points.Clone(); }
 	}
 
@@ -96,17 +95,16 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
-	/// <summary>Keeps speed and triggers; the start names a clip's events (time, method), fired by
+	/// <summary>Keeps its speed; a trigger starts no clip here. The start names a clip's events (time, method), fired by
 	/// SendMessage as the clip plays in scaled time.</summary>
 	public class Animator : Behaviour
 	{
 		public float speed = 1f;
-		public string lastTrigger;
 		public List<KeyValuePair<float, string>> clipEvents = new List<KeyValuePair<float, string>>();
 		float clock;
 		int next;
 
-		public void SetTrigger(string name) { lastTrigger = name; }
+		public void SetTrigger(string name) { }
 
 		internal override void Reset() { clock = 0; next = 0; }
 

@@ -210,8 +210,8 @@ namespace UnityEngine
 		public static void LogException(Exception e) { Console.Error.WriteLine("exception: " + e); }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None, Escape, LeftArrow, RightArrow }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
+	public enum KeyCode { Escape }
 
 	public struct Touch
 	{
@@ -278,7 +278,7 @@ namespace UnityEngine
 	/// <summary>Reads the Resources folder beside the program: text as TextAsset, audio as AudioClip.</summary>
 	public static class Resources
 	{
-		public static string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+		static readonly string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		public static Object Load(string path)
 		{

@@ -41,7 +41,6 @@ namespace UnityEngine
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Reflect(Vector3 d, Vector3 n) { return d - 2f * Dot(d, n) * n; }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -113,11 +112,6 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Asin(float f) { return (float)Math.Asin(f); }
-		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		public static float Abs(float f) { return Math.Abs(f); }
-		public static float Round(float f) { return (float)Math.Round(f); }
 		public static float Clamp01(float f) { return f < 0 ? 0 : f > 1 ? 1 : f; }
 		public static float Repeat(float t, float length) { return t - (float)Math.Floor(t / length) * length; }
 

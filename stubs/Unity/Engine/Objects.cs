@@ -170,8 +170,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
-
 		public void SendMessage(string methodName, object value)
 		{
 			foreach (Component c in components.ToArray())
@@ -251,7 +249,6 @@ namespace UnityEngine
 		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -271,7 +268,7 @@ namespace UnityEngine
 		internal void CopyLocal(Transform t) { localPos = t.localPos; localRot = t.localRot; localScale = t.localScale; }
 
 		public Transform parent { get { return parentT; } set { SetParent(value); } }
-		public Transform root { get { return parentT == null ? this : parentT.root; } }
+		internal Transform root { get { return parentT == null ? this : parentT.root; } }
 		public int childCount { get { return children.Count(c => !c.gameObject.destroyed); } }
 		public Transform GetChild(int index) { return children.Where(c => !c.gameObject.destroyed).ElementAt(index); }
 

@@ -13,15 +13,14 @@ namespace UnityEngine
 		public Vector2 velocity;
 		public float angularVelocity;
 		public float drag;
-		public float mass = 1f;
-		public void AddForce(Vector2 force) { velocity = velocity + force * (Engine.FixedStep / mass); }
+		// The mass is 1: a force adds force x fixed step to the velocity.
+		public void AddForce(Vector2 force) { velocity = velocity + force * Engine.FixedStep; }
 	}
 
 	public abstract class Collider2D : Behaviour
 	{
 		public bool isTrigger;
-		public Vector2 offset;
-		internal Vector2 Center { get { return transform.position + transform.rotation * (Vector3)Scaled(offset); } }
+		internal Vector2 Center { get { return transform.position; } }
 		internal Vector2 Scaled(Vector2 v) { Vector3 s = transform.lossyScale; return new Vector2(v.x * Math.Abs(s.x), v.y * Math.Abs(s.y)); }
 		internal float Angle { get { return transform.rotation.eulerAngles.z * Mathf.PI / 180f; } }
 		internal Vector2 ToLocal(Vector2 p) { return Rot(p - Center, -Angle); }
@@ -60,8 +59,6 @@ namespace UnityEngine
 	{
 		public Collider2D collider { get; internal set; }
 		public ContactPoint2D[] contacts { get; internal set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public struct RaycastHit2D
@@ -69,7 +66,6 @@ namespace UnityEngine
 		public Collider2D collider { get; internal set; }
 		public Vector2 point { get; internal set; }
 		public Vector2 normal { get; internal set; }
-		public float distance { get; internal set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 		public static implicit operator bool(RaycastHit2D h) { return h.collider != null; }
 	}
@@ -207,14 +203,14 @@ namespace UnityEngine
 			{
 				if (c.Contains(origin))
 				{
-					if (bestT > 0) { bestT = 0; best = new RaycastHit2D { collider = c, point = origin, normal = -dir, distance = 0 }; }
+					if (bestT > 0) { bestT = 0; best = new RaycastHit2D { collider = c, point = origin, normal = -dir }; }
 					continue;
 				}
 				if (dir == Vector2.zero) continue;
 				float t; Vector2 n;
 				if (!RayHit(c, origin, dir, out t, out n) || t > distance || t >= bestT) continue;
 				bestT = t;
-				best = new RaycastHit2D { collider = c, point = origin + dir * t, normal = n, distance = t };
+				best = new RaycastHit2D { collider = c, point = origin + dir * t, normal = n };
 			}
 			return best;
 		}

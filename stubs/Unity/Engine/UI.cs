@@ -50,9 +50,8 @@ namespace UnityEngine.EventSystems
 	{
 		public static EventSystem current = new EventSystem();
 		public GameObject currentSelectedGameObject;
-		/// <summary>Start's member: whether the finger is on a UI element (the start touches the world).</summary>
-		public bool pointerOverUI;
-		public bool IsPointerOverGameObject() { return pointerOverUI; }
-		public bool IsPointerOverGameObject(int pointerId) { return pointerOverUI; }
+		/// <summary>The start's touches land on the world, never on a UI element.</summary>
+		public bool IsPointerOverGameObject() { return false; }
+		public bool IsPointerOverGameObject(int pointerId) { return false; }
 	}
 }

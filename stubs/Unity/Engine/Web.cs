@@ -18,10 +18,8 @@ namespace UnityEngine
 	{
 		static HttpClient Client() { return new HttpClient { Timeout = TimeSpan.FromSeconds(10) }; }
 		readonly Task task;
-		public string url { get; private set; }
 		public string text { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return task.IsCompleted; } }
 		/// <summary>The request ends within the frame a coroutine waits on it (frames run faster than real time).</summary>
 		internal bool Finish() { task.Wait(); return true; }
 		public Texture2D texture { get { return new Texture2D(8, 8); } }
@@ -30,7 +28,6 @@ namespace UnityEngine
 
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			task = Task.Run(async () =>
 			{
 				try

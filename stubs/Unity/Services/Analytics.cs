@@ -9,13 +9,11 @@ namespace UnityEngine.Cloud.Analytics
 {
 	public static class UnityAnalytics
 	{
-		public static string ProjectId { get; private set; }
 		// Every custom event sent, as "name {key=value, ...}".
 		public static readonly List<string> Events = new List<string>();
 
 		public static void StartSDK(string appId)
 		{
-			ProjectId = appId;
 			Console.WriteLine("analytics: started " + appId);
 		}
 

@@ -63,8 +63,7 @@ public static class FB
 	{
 		IsLoggedIn = !string.IsNullOrWhiteSpace(Account);
 		var reply = new Dictionary<string, object> { { "is_logged_in", IsLoggedIn } };
-		if (IsLoggedIn) { reply["user_id"] = Split(Account)[0]; reply["access_token"] = "stand-in-token"; }
-		else reply["cancelled"] = true;
+		if (!IsLoggedIn) reply["cancelled"] = true;
 		Answer("login " + scope, callback, new FBResult(JsonSerializer.Serialize(reply, jsonOptions)));
 	}
 
@@ -108,7 +107,7 @@ namespace Facebook
 {
 	public delegate void FacebookDelegate(FBResult result);
 
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET }
 }
 
 namespace Facebook.MiniJSON
