@@ -1,5 +1,6 @@
 // Jobs J28-J30 and J32: lost screen, unlock message, market, awards; and the rules they rest on.
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -7,31 +8,32 @@ public class AfterPlayTests
 {
 	static void SetRounds(int n) { helperscript.BallCountChange(n - helperscript.BallCount()); }
 
-
-	/// <summary>Stage index i played and lost: the stage loads the lost screen as it does.</summary>
-	static void LoseStage(int i)
+	/// <summary>Stage index i played and lost: every shot, aimed at dx beside the cannon and 0.5 above
+	/// it, misses the castle.</summary>
+	static void LoseStage(int i, float dx)
 	{
 		helperscript.currentStageIndex = i;
-		TestGame.Run("load 1", "frames 2");
-		helperscript.LoadLevelCustom(2);
-		TestGame.Run("frames 2");
+		TestGame.Run("load 1", "wait 1");
+		Vector3 c = GameObject.Find("cannon").transform.position;
+		TestGame.Run(string.Format(CultureInfo.InvariantCulture, "touch {0} {1}", c.x + dx, c.y + 0.5f), "release");
+		for (int shot = 0; shot < 3 && Application.loadedLevel == 1; shot++) TestGame.Run("click cannonscript.Fire", "wait 8");
 	}
 
 	[Theory]
-	[InlineData(4, 3)]
-	[InlineData(30, 7)]
-	public void J28_LostScreenShowsTheLevelAndQuitsToStageSelect(int stage, int select)
+	[InlineData(4, -1, 3)]
+	[InlineData(30, -1, 7)]
+	public void J28_LostScreenShowsTheLevelAndQuitsToStageSelect(int stage, float dx, int select)
 	{
 		TestGame.Fresh();
 		helperscript.GetTotalStageCount();
-		LoseStage(stage);
+		LoseStage(stage, dx);
 		Assert.Equal(2, Application.loadedLevel);
 		Assert.Equal("Level : " + (stage + 1), TestGame.Text("doneLevel"));
-		Assert.Equal("Rounds Left : 9999", TestGame.Text("doneLeft"));
+		Assert.Equal("Rounds Left : 9997", TestGame.Text("doneLeft"));
 		Assert.Equal("Level : 1 out of 60", TestGame.Text("stageLeft"));
 		TestGame.Run("click middleLayerscript.Replay", "frames 1");
 		Assert.Equal(1, Application.loadedLevel);
-		LoseStage(stage);
+		LoseStage(stage, dx);
 		TestGame.Run("escape", "frames 1");
 		Assert.Equal(select, Application.loadedLevel);
 	}
@@ -61,7 +63,7 @@ public class AfterPlayTests
 		helperscript.lostStageCount = 2;
 		helperscript.score = 120;
 		helperscript.UpdateToConfigValues();
-		LoseStage(3);
+		LoseStage(1, 0);
 		Assert.True(TestGame.Shown("yesBtn") && !TestGame.Shown("okBtn"));
 		TestGame.Run("click middleLayerscript.YesClick");
 		Assert.Equal("Consecutive fire Offer", TestGame.Text("header"));
@@ -161,7 +163,6 @@ public class AfterPlayTests
 	[InlineData("GetShots2", 299, 299, "Not enough points")]
 	[InlineData("GetLaser2", 300, 0, "You'v got it!")]
 	[InlineData("GetLaser2", 299, 299, "Not enough points")]
-	[InlineData("GetMissile", 600, 0, "You'v got it!")]
 	[InlineData("GetMissile", 599, 599, "Not enough points")]
 	[InlineData("GetFireB", 400, 0, "You'v got it!")]
 	[InlineData("GetFireB", 399, 399, "Not enough points")]

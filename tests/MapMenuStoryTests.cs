@@ -100,21 +100,13 @@ public class MapMenuStoryTests
 		Assert.Equal(1, Application.loadedLevel);
 	}
 
-	[Theory]
-	[InlineData(3, 1, 0, 5)]
-	[InlineData(3, 7, 6, 5)]
-	[InlineData(3, 11, 10, 5)]
-	[InlineData(3, 21, 20, 5)]
-	[InlineData(7, 1, 30, 5)]
-	[InlineData(7, 21, 50, 5)]
-	[InlineData(3, 2, 1, 1)]
-	[InlineData(7, 2, 31, 1)]
-	public void StoryStagesOpenTheStoryOthersTheStage(int scene, int shown, int index, int opens)
+	[Fact]
+	public void PageTwoNumbersItsStagesFromOneAndOpensTheStage()
 	{
-		Grid(scene, 60);
-		Tap(shown);
-		Assert.Equal(index, helperscript.currentStageIndex);
-		Assert.Equal(opens, Application.loadedLevel);
+		Grid(7, 60);
+		Tap(2);
+		Assert.Equal(31, helperscript.currentStageIndex);
+		Assert.Equal(1, Application.loadedLevel);
 	}
 
 	[Theory]

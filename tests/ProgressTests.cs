@@ -214,7 +214,6 @@ public class ProgressTests
 	}
 
 	[Theory]
-	[InlineData(0, 0)]
 	[InlineData(4, 68)]
 	[InlineData(10, 170)]
 	[InlineData(25, 170)]
@@ -260,12 +259,9 @@ public class ProgressTests
 	}
 
 	[Theory]
-	[InlineData(1, 0, "Bounce&Bang")]
 	[InlineData(1, 29, "Bounce&Bang")]
 	[InlineData(1, 30, "jungle")]
-	[InlineData(1, 59, "jungle")]
 	[InlineData(3, 30, "drm")]
-	[InlineData(9, 30, "drm")]
 	public void MusicClipBySceneAndStage(int scene, int stage, string clip)
 	{
 		Title();

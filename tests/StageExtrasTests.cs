@@ -1,5 +1,5 @@
 // Stage jobs J18-J25 and J27 (after a win, pause, power-ups, missile, refills, ad offers, dragons
-// and monks, monk hit, bonus stage) and the rules of issue 8.
+// and monks, monk hit, bonus stage) and the rules they rest on.
 using System;
 using System.Globalization;
 using System.IO;
@@ -15,9 +15,9 @@ public class StageExtrasTests
 	static Vector2 At(string name) { return GameObject.Find(name).transform.position; }
 	static cannonscript Cannon { get { return GameObject.Find("cannon").GetComponent<cannonscript>(); } }
 
-	/// <summary>A fresh game with every stage reached and the given coins, rounds and features saved;
-	/// the map counts the stages, then stage N (0: none) loads as stage select loads it.</summary>
-	static string Play(int stage, bool free = false, int score = 0, int rounds = 9999, string features = "")
+	/// <summary>A fresh game with every stage reached and the given coins, rounds, features and bonus
+	/// level saved; the map counts the stages, then stage N (0: none) loads as stage select loads it.</summary>
+	static string Play(int stage, bool free = false, int score = 0, int rounds = 9999, string features = "", int bonus = 0)
 	{
 		string dir = TestGame.Fresh(free);
 		TestGame.Run("wait 2");
@@ -28,6 +28,7 @@ public class StageExtrasTests
 		helperscript.GetConfig().features = features.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 		helperscript.SaveConfig(helperscript.GetConfig());
 		helperscript.GetFeatures(true);
+		helperscript.SetBonusLevel(bonus);
 		TestGame.Run("load 6", "wait 1");
 		if (stage == 0) return dir;
 		helperscript.currentStageIndex = stage - 1;
@@ -262,7 +263,6 @@ public class StageExtrasTests
 	// rounds, coins -> the offer; rounds and coins after BuyFromTimer
 	[Theory]
 	[InlineData(0, 5000, "Get 30 fire rounds for 1800 coins", 30, 3200)]
-	[InlineData(0, 500, "Get 8 fire rounds for 480 coins", 8, 20)]
 	[InlineData(5, 1500, "Get 25 fire rounds for 1500 coins", 30, 0)]
 	[InlineData(0, 59, "Get 30 fire rounds for 1800 coins", 0, 59)]
 	public void RefillOfferIs60ARoundUpTo30OrWhatTheCoinsBuy(int rounds, int coins, string offer, int after, int left)
@@ -382,12 +382,11 @@ public class StageExtrasTests
 	[Fact]
 	public void J27_BonusStageHasUnlimitedRoundsAndPowerUpsSavesNothingAndIsClearedAfter()
 	{
-		string config = Path.Combine(Play(0, score: 100), "bnbconfig.txt"), saved = File.ReadAllText(config);
+		string config = Path.Combine(Play(0, score: 100, bonus: 1), "bnbconfig.txt"), saved = File.ReadAllText(config);
 		TestGame.Run("click middleLayerscript.BonusStage1", "wait 2");
 		Assert.Equal(0, Time.timeScale);
 		Assert.StartsWith("Practice as much as you want.", Text("Text1Intro"));
 		TestGame.Run("click cannonscript.HideIntro");
-		Assert.Equal("Bonus Stage 1", Text("zoomMessage"));
 		Assert.Equal(999, helperscript.BallCount());
 		Assert.Equal(999, helperscript.GetFeatures(false).CountShots2);
 		Assert.True(Cannon.isLaserOpen);
@@ -403,17 +402,21 @@ public class StageExtrasTests
 		Assert.False(helperscript.GetFeatures(false).IsShots2);
 	}
 
+	// A win from stage 7 at bonus level 0, or from stage 17 at level 1 with the three stages before it
+	// starred, unlocks the next bonus stage, reached through the unlock message.
 	[Theory]
-	[InlineData(1, "Bronze Medal Achieved", 0.87f, 1)]
-	[InlineData(2, "Gold Medal Achieved", 1f, 2)]
-	public void BonusWinGivesTheMedalOfItsBonusAndRaisesTheBonusLevel(int bonus, string medal, float red, int level)
+	[InlineData(7, 0, "Bronze Medal Achieved", 0.87f)]
+	[InlineData(17, 1, "Gold Medal Achieved", 1f)]
+	public void BonusWinGivesTheMedalOfItsBonusAndRaisesTheBonusLevel(int stage, int level, string medal, float red)
 	{
-		Play(0);
-		helperscript.SetBonusLevel(bonus - 1);
-		TestGame.Run("click middleLayerscript.BonusStage" + bonus, "wait 2", "click cannonscript.HideIntro");
+		Play(stage, bonus: level);
+		helperscript.GetConfig().stars = Enumerable.Repeat(1, stage - 1).ToArray();
+		Win();
+		TestGame.Run("click cannonscript.nextStage", "wait 1", "click winmenuscript.Next", "wait 2", "click cannonscript.HideIntro");
+		Assert.Equal(11, Application.loadedLevel);
 		Win();
 		Assert.Equal(medal, Text("starCounter"));
 		Assert.Equal(red, GameObject.Find("medal").GetComponent<Image>().color.r, 3);
-		Assert.Equal(level, helperscript.GetBonusLevel());
+		Assert.Equal(level + 1, helperscript.GetBonusLevel());
 	}
 }

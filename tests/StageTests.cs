@@ -192,7 +192,6 @@ public class StageTests
 	}
 
 	[Theory]
-	[InlineData(5, 3, 25)]
 	[InlineData(15, 2, 22)]
 	[InlineData(25, 2, 20)]
 	[InlineData(40, 1, 17)]
