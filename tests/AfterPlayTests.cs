@@ -1,6 +1,5 @@
 // Jobs J28-J30 and J32: lost screen, unlock message, market, awards; and the rules they rest on.
 using System;
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +14,7 @@ public class AfterPlayTests
 		helperscript.currentStageIndex = i;
 		TestGame.Run("load 1", "wait 1");
 		Vector3 c = GameObject.Find("cannon").transform.position;
-		TestGame.Run(string.Format(CultureInfo.InvariantCulture, "touch {0} {1}", c.x + dx, c.y + 0.5f), "release");
+		TestGame.Touch(c.x + dx, c.y + 0.5f);
 		for (int shot = 0; shot < 3 && Application.loadedLevel == 1; shot++) TestGame.Run("click cannonscript.Fire", "wait 8");
 	}
 

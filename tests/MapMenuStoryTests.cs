@@ -1,19 +1,16 @@
 // Jobs J10-J12: map, stage select, story; and the rules they rest on.
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class MapMenuStoryTests
 {
-
-	static string F(float v) { return v.ToString(CultureInfo.InvariantCulture); }
-
 	/// <summary>A touch and release on the stage button "pre"+n of the grid.</summary>
 	static void Tap(int n)
 	{
 		Vector3 p = GameObject.Find("pre" + n).transform.position;
-		TestGame.Run("touch " + F(p.x) + " " + F(p.y), "release", "frames 1");
+		TestGame.Touch(p.x, p.y);
+		TestGame.Run("frames 1");
 	}
 
 	/// <summary>Stage select (3 or 7) with its grid built, the stages reached and stars saved.</summary>

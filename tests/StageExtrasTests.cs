@@ -1,7 +1,6 @@
 // Stage jobs J18-J25 and J27 (after a win, pause, power-ups, missile, refills, ad offers, dragons
 // and monks, monk hit, bonus stage) and the rules they rest on.
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -40,7 +39,7 @@ public class StageExtrasTests
 	static void Aim(Vector2 at)
 	{
 		Vector2 c = At("cannon"), p = c + (at - c).normalized;
-		TestGame.Run(string.Format(CultureInfo.InvariantCulture, "touch {0} {1}", p.x, p.y), "release");
+		TestGame.Touch(p.x, p.y);
 	}
 
 	static void Win()

@@ -1,15 +1,12 @@
 // Jobs J13-J17 and J26: stage build, aiming, firing, win, round end, camera shake; and the rules
 // they rest on. Shots are aimed by touches and fired with Fire; the touch points aim straight at
 // the castle of the stage file (or miss it) from the cannon's place.
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class StageTests
 {
-	static string F(float v) { return v.ToString(CultureInfo.InvariantCulture); }
-
 
 	static Transform Cannon { get { return GameObject.Find("cannon").transform; } }
 
@@ -21,8 +18,6 @@ public class StageTests
 		TestGame.Run("load 1", "wait 1");
 		if (i == 0) TestGame.Run("click cannonscript.HideIntro");
 	}
-
-	static void Touch(float x, float y) { TestGame.Run("touch " + F(x) + " " + F(y), "release"); }
 
 	/// <summary>Fires and waits until the ball is gone and its blast has ended the round.</summary>
 	static void FireAndWait()
@@ -82,11 +77,11 @@ public class StageTests
 		Assert.Equal(10f, Cannon.eulerAngles.z, 3);
 		TestGame.Run("click cannonscript.Right", "frames 19", "click cannonscript.PointerUp");
 		Assert.Equal(350f, Cannon.eulerAngles.z, 3);
-		Touch(Cannon.position.x - 1, Cannon.position.y + 1);
+		TestGame.Touch(Cannon.position.x - 1, Cannon.position.y + 1);
 		Assert.Equal(45f, Cannon.eulerAngles.z, 3);
 
 		GameObject reflector = GameObject.FindWithTag("movable");
-		Touch(1.06f, 4.66f);
+		TestGame.Touch(1.06f, 4.66f);
 		Assert.Equal(1.5f, reflector.transform.localScale.x, 3);
 		Assert.NotEqual(Color.white, reflector.GetComponent<SpriteRenderer>().color);
 		TestGame.Run("touch 1.06 4.66", "drag 1.6 4.0", "frames 1", "release");
@@ -94,7 +89,7 @@ public class StageTests
 		TestGame.Run("touch 2.3 4.0", "drag 2.2 4.5", "frames 1", "release");
 		Assert.Equal(219.8f, reflector.transform.eulerAngles.z, 1);
 		Assert.Equal(45f, Cannon.eulerAngles.z, 3);
-		Touch(4.5f, 1.5f);
+		TestGame.Touch(4.5f, 1.5f);
 		TestGame.Run("frames 10");
 		Assert.Equal(1f, reflector.transform.localScale.x, 3);
 		Assert.Equal(Color.white, reflector.GetComponent<SpriteRenderer>().color);
@@ -127,8 +122,9 @@ public class StageTests
 		helperscript.SaveAvailableStage(2);
 		TestGame.Run("load 6", "frames 1", "click middleLayerscript.DesertStages", "click middleLayerscript.StartStage", "frames 12");
 		Vector3 p = GameObject.Find("pre2").transform.position;
-		TestGame.Run("touch " + F(p.x) + " " + F(p.y), "release", "wait 1");
-		Touch(2.50f, 2.14f);
+		TestGame.Touch(p.x, p.y);
+		TestGame.Run("wait 1");
+		TestGame.Touch(2.50f, 2.14f);
 		TestGame.Run("click cannonscript.Fire", "wait 1");
 		Assert.Equal("ruin", GameObject.Find("enemy").transform.GetChild(0).GetComponent<SpriteRenderer>().sprite.name);
 		Assert.False(TestGame.Shown("winCanvas"));
@@ -152,7 +148,7 @@ public class StageTests
 		TestGame.Fresh();
 		helperscript.SaveAvailableStage(7);
 		Stage(6);
-		Touch(4.05f, 1.47f);
+		TestGame.Touch(4.05f, 1.47f);
 		FireAndWait();
 		Assert.True(TestGame.Shown("winCanvas"));
 		Assert.Equal(5, helperscript.GameStatus);
@@ -216,7 +212,7 @@ public class StageTests
 		Stage(4);
 		foreach (float seconds in new[] { 40f, 5f, 60f })
 		{
-			Touch(2.78f, 2.5f);
+			TestGame.Touch(2.78f, 2.5f);
 			TestGame.Run("click cannonscript.Fire", "frames 3");
 			helperscript.gameTime = seconds;
 			TestGame.Run("wait 3");
@@ -224,7 +220,7 @@ public class StageTests
 			if (seconds != 60f) TestGame.Run("click cannonscript.Replay", "wait 1");
 		}
 		TestGame.Run("click cannonscript.nextStage", "wait 1");
-		Touch(3.10f, 2.35f);
+		TestGame.Touch(3.10f, 2.35f);
 		TestGame.Run("click cannonscript.Fire", "wait 3");
 		Assert.Equal(new[] { 0, 0, 0, 0, 3, 3 }, helperscript.GetConfig().stars);
 	}
@@ -238,7 +234,7 @@ public class StageTests
 		helperscript.SaveConfig(cfg);
 		helperscript.GetFeatures(true);
 		Stage(0);
-		Touch(0.41f, 1f);
+		TestGame.Touch(0.41f, 1f);
 		Vector3[] path = Cannon.GetComponent<LineRenderer>().points;
 		Assert.Equal(21, path.Length);
 		int hit = System.Array.FindIndex(path, p => p.x < 0.15f);
@@ -255,7 +251,7 @@ public class StageTests
 	{
 		TestGame.Fresh();
 		Stage(2);
-		Touch(2.98f, 2.08f);
+		TestGame.Touch(2.98f, 2.08f);
 		FireAndWait();
 		Assert.Single(GameObject.FindGameObjectsWithTag("coin"));
 		Assert.Equal(" 25\n+10", TestGame.Text("doneScore").Replace("\r", ""));
@@ -269,7 +265,7 @@ public class StageTests
 		SetRounds(9);
 		Stage(4);
 		Assert.Equal("x10", GameObject.FindWithTag("rounds").GetComponentInChildren<TextMesh>().text);
-		Touch(3.26f, 2.93f);
+		TestGame.Touch(3.26f, 2.93f);
 		FireAndWait();
 		Assert.Equal(18, helperscript.BallCount());
 		Assert.Equal("18", TestGame.Text("firePLeftTxt"));
@@ -290,7 +286,7 @@ public class StageTests
 		for (int i = 1; i < launches; i++) { TestGame.Restart(dir, free); TestGame.Run("wait 2"); }
 		Stage(6);
 		helperscript.GetFeatures(false).IsShots2 = shots2;
-		Touch(4.61f, 0.883f);
+		TestGame.Touch(4.61f, 0.883f);
 		for (int i = 0; i < misses; i++) FireAndWait();
 		TestGame.Run("frames 1");
 		string shown = Application.loadedLevel == 2 ? "lost" : TestGame.Shown("adOptionCanvas") ? "ad offer" : TestGame.Text("zoomMessage");

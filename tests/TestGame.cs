@@ -1,6 +1,7 @@
 // Test helper: a fresh game in a new temporary data folder, as the start runs it, with the game's
 // static state set back to its first values.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -46,4 +47,7 @@ public static class TestGame
 	public static string Text(string name) { return helperscript.GetText(name); }
 
 	public static bool Shown(string name) { return GameObject.Find(name) != null; }
+
+	/// <summary>A touch and release at a world point.</summary>
+	public static void Touch(float x, float y) { Run(string.Format(CultureInfo.InvariantCulture, "touch {0} {1}", x, y), "release"); }
 }
