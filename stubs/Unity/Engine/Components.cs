@@ -95,8 +95,8 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
-	/// <summary>Keeps its speed; a trigger starts no clip here. The start names a clip's events (time, method), fired by
-	/// SendMessage as the clip plays in scaled time.</summary>
+	/// <summary>Keeps its speed (a trigger starts no clip here); the start names a clip's events
+	/// (time, method), fired by SendMessage as the clip plays in scaled time.</summary>
 	public class Animator : Behaviour
 	{
 		public float speed = 1f;
