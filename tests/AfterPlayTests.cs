@@ -19,20 +19,20 @@ public class AfterPlayTests
 	}
 
 	[Theory]
-	[InlineData(4, -1, 3)]
-	[InlineData(30, -1, 7)]
-	public void J28_LostScreenShowsTheLevelAndQuitsToStageSelect(int stage, float dx, int select)
+	[InlineData(4, 3)]
+	[InlineData(30, 7)]
+	public void J28_LostScreenShowsTheLevelAndQuitsToStageSelect(int stage, int select)
 	{
 		TestGame.Fresh();
 		helperscript.GetTotalStageCount();
-		LoseStage(stage, dx);
+		LoseStage(stage, -1);
 		Assert.Equal(2, Application.loadedLevel);
 		Assert.Equal("Level : " + (stage + 1), TestGame.Text("doneLevel"));
 		Assert.Equal("Rounds Left : 9997", TestGame.Text("doneLeft"));
 		Assert.Equal("Level : 1 out of 60", TestGame.Text("stageLeft"));
 		TestGame.Run("click middleLayerscript.Replay", "frames 1");
 		Assert.Equal(1, Application.loadedLevel);
-		LoseStage(stage, dx);
+		LoseStage(stage, -1);
 		TestGame.Run("escape", "frames 1");
 		Assert.Equal(select, Application.loadedLevel);
 	}
