@@ -240,9 +240,7 @@ public class cannonscript : MonoBehaviour {
 		if((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
 		|| Input.GetMouseButton(0))
 		{
-            // Reads touch 0 even when only the mouse is pressed, and GetTouch throws when no touch
-            // exists.
-            direction = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
+            direction = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition);
             if(cStatus==0){
                 // A zero-length raycast picks whatever collider lies under the pointer.
                 RaycastHit2D hit = Physics2D.Raycast(direction, Vector2.zero);

@@ -284,7 +284,7 @@ public class menuscript : MonoBehaviour
             // Release
             isPressed = false;
 
-            Vector2 ray = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
+            Vector2 ray = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition);
 
 
             if (lastHit.collider != null)
@@ -304,7 +304,7 @@ public class menuscript : MonoBehaviour
                  (Input.GetMouseButton(0)))
         {
 
-            Vector2 ray = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
+            Vector2 ray = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition);
 
             if (!isPressed)
             {

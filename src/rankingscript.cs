@@ -77,14 +77,12 @@ public class rankingscript : MonoBehaviour {
 		if(Input.GetMouseButtonUp(0) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended))
 		{
 			isPressed = false;
-			// GetTouch(0) throws when no touch is active, so this path assumes touch input even
-			// when entered by mouse release.
-			Vector2 touchPos1 = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
+			Vector2 touchPos1 = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition);
 			lastPos = new Vector3(0,0,0);
 		}
 		else if((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began) || Input.GetMouseButton(0))
 		{
-			Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
+			Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition);
 			
 			if(!isPressed)
 			{

@@ -225,16 +225,19 @@ namespace UnityEngine
 		static readonly List<Touch> touches = new List<Touch>();
 		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		static bool mouseUp;
+		static Vector2 pointer;
 
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetMouseButton(int button) { return button == 0 && touches.Count > 0 && touches[0].phase != TouchPhase.Ended; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+		/// <summary>The mouse is the finger: where it was last pressed or dragged.</summary>
+		public static Vector3 mousePosition { get { return pointer; } }
 
 		/// <summary>Start's members: feed a finger at a screen point for the next frame.</summary>
-		public static void Press(Vector2 screen) { touches.Clear(); touches.Add(new Touch { position = screen, phase = TouchPhase.Began }); }
-		public static void Move(Vector2 screen) { if (touches.Count > 0) touches[0] = new Touch { position = screen, phase = TouchPhase.Moved }; }
+		public static void Press(Vector2 screen) { pointer = screen; touches.Clear(); touches.Add(new Touch { position = screen, phase = TouchPhase.Began }); }
+		public static void Move(Vector2 screen) { pointer = screen; if (touches.Count > 0) touches[0] = new Touch { position = screen, phase = TouchPhase.Moved }; }
 		public static void Release() { if (touches.Count > 0) { touches[0] = new Touch { position = touches[0].position, phase = TouchPhase.Ended }; mouseUp = true; } }
 		public static void PressKey(KeyCode key) { keysDown.Add(key); }
 
