@@ -43,6 +43,7 @@ public class missilescript : MonoBehaviour
 		if (collision.collider.gameObject.name == "enemy") {
 			collision.collider.gameObject.GetComponent<SpriteRenderer>().sprite = null;
 			DestoryAndBLastEnemy (collision.collider.gameObject.transform.position);
+			helperscript.doFollowBall = false;
         } 
 		else if(collision.collider.gameObject.transform.parent!=null && collision.collider.gameObject.transform.parent.name == "enemy"){
 			GameObject en = GameObject.Find("enemy");
@@ -55,6 +56,7 @@ public class missilescript : MonoBehaviour
 			en = no_col;
 			collision.collider.gameObject.GetComponent<SpriteRenderer>().sprite = null;
 			DestoryAndBLastEnemy (collision.collider.gameObject.transform.position);
+			helperscript.doFollowBall = false;
 		}
 		else if(collision.collider.gameObject.transform.tag == "coin") {
 			
@@ -73,9 +75,8 @@ public class missilescript : MonoBehaviour
 		
 		else if(collision.collider.gameObject.transform.tag == "brick") {
 			DestroyNearBricks(collision.collider.gameObject);
+			helperscript.doFollowBall = false;
 		}
-	
-		helperscript.doFollowBall = false;
 	}
 	private void DestoryAndBLastEnemy(Vector3 enemy){	
 		singeltonscript.MuteMusic();

@@ -228,6 +228,17 @@ public class StageExtrasTests
 	}
 
 	[Fact]
+	public void MissileThatBouncesOffAReflectorBlastsPastThePlayArea()
+	{
+		Play(8, features: "missile:2");
+		Features("MissileToggle");
+		Aim(GameObject.FindWithTag("movable").transform.position);
+		TestGame.Run("click cannonscript.MissileFire", "wait 6");
+		Assert.False(TestGame.Shown("missile"));
+		Assert.False(helperscript.doFollowBall);
+	}
+
+	[Fact]
 	public void MissileDestroysTheBrickAndBricksNumberedWithinTwoLyingWithinHalfAUnit()
 	{
 		Play(2, features: "missile:2");
