@@ -36,7 +36,7 @@ public class winmenuscript : MonoBehaviour {
 		// Unlocks are keyed to the exact win message text, so changing that text stops the unlock.
 		if (helperscript.winMessage == "Great work! You have unlocked\n upto 20 stages!" && helperscript.GetAvailableStage () < 20) {
 			helperscript.SaveAvailableStage (20);
-		} else if (helperscript.winMessage == "Awesome! You have unlocked jungle stages!\n (upto 35 stages)") {
+		} else if (helperscript.winMessage == "Awesome! You have unlocked jungle stages!\n (upto 35 stages)" && helperscript.GetAvailableStage () < 35) {
 
 			helperscript.SaveAvailableStage (35);
 		}

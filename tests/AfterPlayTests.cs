@@ -107,6 +107,7 @@ public class AfterPlayTests
 	[InlineData("Great work! You have unlocked\n upto 20 stages!", 8, 20)]
 	[InlineData("Great work! You have unlocked\n upto 20 stages!", 25, 25)]
 	[InlineData("Awesome! You have unlocked jungle stages!\n (upto 35 stages)", 21, 35)]
+	[InlineData("Awesome! You have unlocked jungle stages!\n (upto 35 stages)", 40, 40)]
 	[InlineData(" You have Unlocked\n Missiles", 8, 8)]
 	public void UnlockMessagesRaiseTheReachedStage(string message, int reached, int after)
 	{
