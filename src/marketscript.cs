@@ -67,7 +67,7 @@ public class marketscript : MonoBehaviour
 
     private void IsAdfree()
     {
-        if (staticdatascript.isAdFree)
+        if (staticdatascript.isAdFree && GameObject.Find("adwatch") != null)
         {
             GameObject.Find("adwatch").SetActive(false);
         }
@@ -383,10 +383,10 @@ public class marketscript : MonoBehaviour
     {
         if (!helperscript.GetFeatures(false).IsHeavy)
         {
-            helperscript.LogEvent("Unlock", "Success", "Heavy Cannon");
             int neededPts = 2000;
             if ((helperscript.score > neededPts))
             {
+                helperscript.LogEvent("Unlock", "Success", "Heavy Cannon");
                 helperscript.score -= neededPts;
                 helperscript.UpdateToConfigValues();
 
@@ -587,13 +587,14 @@ public class marketscript : MonoBehaviour
     { }
 
     /// <summary>
-    /// Handles the friend-invite response and runs only when Error is null. Text after the first
+    /// Handles the friend-invite response and runs only when Error is null and the reply names its
+    /// recipients ("to"), so a cancelled invite grants nothing. Text after the first
     /// "to" plus 4 characters is stripped of brackets and split on commas. For example,
     /// {"to":["1","2"]} gives two entries.
     /// </summary>
     void LogData(FBResult res)
     {
-        if (res.Error == null)
+        if (res.Error == null && res.Text.Contains("\"to\""))
         {
             string _ = res.Text.Substring(res.Text.IndexOf("to") + 4);
             string _1 = _;

@@ -77,7 +77,7 @@ public class playerscript : MonoBehaviour {
 		{
 			Physics2D.IgnoreCollision( collision.collider , transform.collider2D ); // MAin BALL!!
 			musicscript.Play("itemSound", 1.0F);
-			GameObject[] rounds = GameObject.FindGameObjectsWithTag("rounds");
+			GameObject[] rounds = { collision.collider.gameObject };
 			foreach (GameObject go in rounds) {
 				Transform innerText = go.transform.Find("text");
 				if(innerText == null)

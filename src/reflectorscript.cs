@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Squashes the reflector to height 0.5 on every hit and regrows it by 0.01 per frame to the height
-/// it had at the hit.
+/// it had before it was squashed.
 /// </summary>
 public class reflectorscript : MonoBehaviour {
 	private bool pinched;
@@ -20,8 +20,8 @@ public class reflectorscript : MonoBehaviour {
 		}
 	}
 	void OnCollisionEnter2D (Collision2D coll) {
-		// A hit during regrowth records the partly regrown height as the new target.
-		orignialSize = transform.localScale;
+		// A hit during regrowth keeps the height it had before the first hit as the target.
+		if (!pinched) orignialSize = transform.localScale;
 		Vector3 changevec = new Vector3(orignialSize.x,0.5f,0);
 		transform.localScale = changevec;
 		pinched = true;
