@@ -65,6 +65,9 @@ public class adscript : MonoBehaviour {
 			helperscript.LogScreen ("Video was skipped - Do NOT reward the player");
 
 		}
+		else if (result == ShowResult.Failed && callbackfailed != null) {
+			callbackfailed ();
+		}
 	}
  
  public WWW POST(){

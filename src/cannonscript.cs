@@ -349,8 +349,7 @@ public class cannonscript : MonoBehaviour {
     private  GameObject GetNearestMovable(Vector2 ray){
         GameObject[] gos= GameObject.FindGameObjectsWithTag("movable");
         float nD=100f;
-        // A new empty GameObject is created on every call, even when a mirror is found.
-        GameObject res = new GameObject();
+        GameObject res = null;
         foreach(GameObject go in gos){
             float d = Vector2.Distance(ray ,go.transform.position);
             if(d<nD){
@@ -2204,9 +2203,9 @@ public void nextStage(){
             yield return new WaitForSeconds(0.01f);
         }
         Color newColor = new Color(0,0,0,0);
-        // Lerp toward alpha 0 only gets closer with each step, so this loop ends once float
-        // rounding reaches 0.
-        while (txt.color.a >0f){
+        // Lerp toward alpha 0 only gets closer with each step, so the fade ends once it is
+        // almost clear.
+        while (txt.color.a >0.01f){
             txt.color = Color.Lerp(txt.color, newColor, 2*Time.deltaTime);
             yield return new WaitForSeconds(0.01f);
         }

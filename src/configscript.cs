@@ -143,7 +143,7 @@ public class configscript : MonoBehaviour {
 						}
 						helperscript.SetText ("featTxt", "");
 					}
-				} else if(features.CountShots2 > 0 ) {
+				} else if(features.CountShots2 >= (staticdatascript.isAdFree ? 2 : 1)) {
 					helperscript.LogEvent ("Gameplay", "DoubleShots", "Activate");
 					beShots2.GetComponent<Image> ().color = new Color (1f,0.5f,0f,1f);
 					features.IsShots2 = true;

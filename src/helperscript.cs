@@ -106,6 +106,7 @@ public static class helperscript
         gd.CountryCode = cd;
         string pp = ci + ";" + co + ";" + cd;
         PlayerPrefs.SetString("cicocd", pp);
+        geo = gd;
         return gd;
     }
 
