@@ -5,7 +5,7 @@ public class boomscript : MonoBehaviour {
 
 	private GameObject enemy;
 	private bool isAnimating;
-	private Action someAct;
+	private Action updateAction;
 	private GameObject cam;
 	public Sprite ExplodedSprite;
 
@@ -20,7 +20,7 @@ public class boomscript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (isAnimating) {
-			someAct();
+			updateAction();
 		}
 
 	}
@@ -94,7 +94,7 @@ public class boomscript : MonoBehaviour {
 			
 			isAnimating = true;
 			
-			someAct = IncreaseOpacity;
+			updateAction = IncreaseOpacity;
 		}
 
 

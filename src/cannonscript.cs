@@ -23,7 +23,7 @@ public class cannonscript : MonoBehaviour {
     private GameObject popBlow;
     public int shotNumber = 1;
     public float panSpeed;
-    private Action otherstuff;
+    private Action updateAction;
     public bool isLaserOpen;
     public Vector2 laserinitDirection;
     public int coinPoints;
@@ -69,7 +69,7 @@ public class cannonscript : MonoBehaviour {
         btnFire2 = GameObject.Find("ButtonFire2");
         refillBtn = GameObject.Find("refillBtn");
         popBlow = GameObject.Find("popBlow");
-        otherstuff = null;
+        updateAction = null;
         configCanv.SetActive(false);
         winCanv.SetActive(false);
         featCanv.SetActive(false);
@@ -96,10 +96,10 @@ public class cannonscript : MonoBehaviour {
     }
 
     void Update () {
-        // While a rotate button is held, or a pause is active, otherstuff replaces touch handling
+        // While a rotate button is held, or a pause is active, updateAction replaces touch handling
         // and the timer.
-        if(otherstuff!=null){
-            otherstuff();
+        if(updateAction!=null){
+            updateAction();
         }else{
             // Touch control and the timer are frozen while the ball is being followed.
             if(!helperscript.doFollowBall){
@@ -419,14 +419,14 @@ public class cannonscript : MonoBehaviour {
 
     }
 	public void PointerUp(){
-        otherstuff = null;
+        updateAction = null;
     }
     public void Right(){
-        otherstuff = RotateRight;
+        updateAction = RotateRight;
          DestroyMsgs();
     }
 	public void Left(){
-        otherstuff = RotateLeft;
+        updateAction = RotateLeft;
          DestroyMsgs();
     }
 	public void RotateLeft ()
@@ -1245,7 +1245,7 @@ public class cannonscript : MonoBehaviour {
         if(!staticdatascript.isAdFree){
             Time.timeScale=0;
             singeltonscript.MuteMusic();
-             otherstuff = emptyFunc;
+             updateAction = emptyFunc;
             helperscript.SActive("loading",false);
             timerCanv.SetActive(true);
             mainCanv.SetActive(false);
@@ -1280,7 +1280,7 @@ public class cannonscript : MonoBehaviour {
     {
         Time.timeScale=1;
         singeltonscript.MusicIfAllowed();
-        otherstuff = null;
+        updateAction = null;
         timerCanv.SetActive(false);
         mainCanv.SetActive(true);
         helperscript.GameStatus =-1;
@@ -1341,7 +1341,7 @@ public class cannonscript : MonoBehaviour {
         if(Time.timeScale>0){
             Time.timeScale=0;
             singeltonscript.MuteMusic();
-        otherstuff = emptyFunc;
+        updateAction = emptyFunc;
         configCanv.SetActive(true);
                 mainCanv.SetActive(false);
                 cam.GetComponent<configscript>().SetSoundStatus();
@@ -1349,7 +1349,7 @@ public class cannonscript : MonoBehaviour {
         }else{
         Time.timeScale=1;
         musicscript.MusicIfAllowed();
-        otherstuff = null;
+        updateAction = null;
             configCanv.SetActive(false);
                 mainCanv.SetActive(true);
                         helperscript.UpdateToConfigValues();
@@ -1371,7 +1371,7 @@ public class cannonscript : MonoBehaviour {
     public void Won()
     {
         // Input is frozen by the empty action. The score counter later replaces it.
-        otherstuff = emptyFunc;
+        updateAction = emptyFunc;
         if(Application.loadedLevel==11){
             BonusWon();
             return;
@@ -1478,7 +1478,7 @@ public class cannonscript : MonoBehaviour {
         helperscript.SetText("scoreCounter",initScore.ToString());
             // The counter ticks up from the old score. SaveConfig has already stored the new
             // total.
-            otherstuff = ScoreCountAdder;
+            updateAction = ScoreCountAdder;
     }
 
         public void AskForRate(){
@@ -1686,10 +1686,10 @@ public class cannonscript : MonoBehaviour {
             // sets it to the starting score before this adder is installed.
             int intScore = int.Parse(shownScore);
             // Counts up by one per frame until the label reaches helperscript.score. If the label
-            // is already above the target, this never clears otherstuff and the adder runs every
+            // is already above the target, this never clears updateAction and the adder runs every
             // frame.
             if(intScore ==target){
-                otherstuff = null;
+                updateAction = null;
             }else if(intScore <target){
                 intScore+=1;
                  helperscript.SetText("scoreCounter",intScore.ToString());
@@ -2243,7 +2243,7 @@ public void nextStage(){
 		double initTime =0;
         // Input is paused with the empty action while the shrink animation runs, so the mirror
         // can't be reselected mid-release.
-        otherstuff = emptyFunc;
+        updateAction = emptyFunc;
         reflectorObj.GetComponent<SpriteRenderer>().color = new Color(1f,1f,1f);
             while(initTime<5){
                 initTime+=1;
@@ -2251,7 +2251,7 @@ public void nextStage(){
                 yield return new WaitForSeconds(0.01f);
             }
         reflectorObj = null;
-        otherstuff =null;
+        updateAction =null;
 	}
 
     public void HideIntro()

@@ -35,7 +35,7 @@ public class menuscript : MonoBehaviour
     bool stagesFull = false;
 
     private System.Action PutStageAct;
-    private System.Action otherstuff;
+    private System.Action updateAction;
 
     int menu = 1;
 
@@ -93,9 +93,9 @@ public class menuscript : MonoBehaviour
         // full. Arrow-button scrolling and touch input only run after that.
         if (this.PutStageAct != null && (((tCount + 1) >= frameCount && !stagesFull) || tCount >= frameCount))
             this.PutStageAct.Invoke();
-        else if (this.otherstuff!=null)
+        else if (this.updateAction!=null)
         {
-            this.otherstuff.Invoke();
+            this.updateAction.Invoke();
         }
         else if(!this.clicked)
             MultiControl();
@@ -106,7 +106,7 @@ public class menuscript : MonoBehaviour
     public void PointerUp()
     {
         Debug.Log("pup");
-        this.otherstuff = null;
+        this.updateAction = null;
     }
     void PutStage2()
     {
@@ -352,12 +352,12 @@ public class menuscript : MonoBehaviour
     public void PressDown()
     {
         Debug.Log("d1");
-        otherstuff = Down;
+        updateAction = Down;
 
     }
     public void PressUp()
     {
-        otherstuff=Up;
+        updateAction=Up;
     }
     public void Down()
     {

@@ -10,7 +10,7 @@ public class titlescript : MonoBehaviour
     GameObject canv,configCanv,moreCanv,helpCanv,creditCanv,featCanv,rateCanv,timerCanv;
     GameObject giftCanv,fbCanv,feedbackCanv;
     int maxMoveFrame = 120;
-    System.Action otherstuff;
+    System.Action updateAction;
     GameObject cam;
     Coroutine corout;
     GameObject feedbackInput,opt1,opt2,opt3,backsky,cloud;
@@ -670,7 +670,7 @@ public class titlescript : MonoBehaviour
             count++;
             yield return new WaitForSeconds(0.01f);
         }
-        otherstuff = null;
+        updateAction = null;
         canv.SetActive(true);
 
         StopCoroutine(corout);
@@ -698,7 +698,7 @@ public class titlescript : MonoBehaviour
             count++;
             yield return new WaitForSeconds(0.002f);
         }
-        otherstuff = null;
+        updateAction = null;
         configCanv.SetActive(true);
         StopCoroutine(corout);
         // The Options panel must be active before configscript fills in its controls.
@@ -744,7 +744,7 @@ public class titlescript : MonoBehaviour
             count++;
             yield return new WaitForSeconds(0.002f);
         }
-        otherstuff = null;
+        updateAction = null;
         moreCanv.SetActive(true);
         // On the "play" store build, the store button slide is hidden.
         if (helperscript.appStore == "play")
@@ -777,7 +777,7 @@ public class titlescript : MonoBehaviour
             count++;
             yield return new WaitForSeconds(0.002f);
         }
-        otherstuff = null;
+        updateAction = null;
         helpCanv.SetActive(true);
         helperscript.SetText("helpTxt", staticdatascript.HelpText());
 
@@ -803,7 +803,7 @@ public class titlescript : MonoBehaviour
             count++;
             yield return new WaitForSeconds(0.002f);
         }
-        otherstuff = null;
+        updateAction = null;
         featCanv.SetActive(true);
         StopCoroutine(corout);
     }
@@ -827,7 +827,7 @@ public class titlescript : MonoBehaviour
             count++;
             yield return new WaitForSeconds(0.002f);
         }
-        otherstuff = null;
+        updateAction = null;
         StopCoroutine(corout);
         UpdatePoints();
         helperscript.SetText("msg", string.Empty);
@@ -852,7 +852,7 @@ public class titlescript : MonoBehaviour
             count++;
             yield return new WaitForSeconds(0.01f);
         }
-        otherstuff = null; creditCanv.SetActive(true);
+        updateAction = null; creditCanv.SetActive(true);
         StopCoroutine(corout);
     }
     /// <summary>
