@@ -114,20 +114,20 @@ public static class helperscript
     {
         if (geo == null)
         {
-            string tmp = PlayerPrefs.GetString("cicocd", "null");
-            if (tmp == "null")
+            string stored = PlayerPrefs.GetString("cicocd", "null");
+            if (stored == "null")
             {
                 return null;
             }
-            if (tmp.Length == 0)
+            if (stored.Length == 0)
             {
                 return null;
             }
             GeoData gd = new GeoData();
-            string[] ss = tmp.Split(';');
-            gd.City = ss[0].ToString();
-            gd.Country = ss[1].ToString();
-            gd.CountryCode = ss[2].ToString();
+            string[] parts = stored.Split(';');
+            gd.City = parts[0].ToString();
+            gd.Country = parts[1].ToString();
+            gd.CountryCode = parts[2].ToString();
             geo = gd;
             return gd;
         }
@@ -280,73 +280,73 @@ public static class helperscript
 
     public static void LogCurrent(int x)
     {
-        string p = string.Empty;
+        string screenName = string.Empty;
         if (x == 0)
         {
-            p = "Title";
+            screenName = "Title";
             if (ballCount == 0)
             {
-                p = "Title - No rounds";
+                screenName = "Title - No rounds";
             }
         }
         else if (x == 1)
         {
-            p = "Stage-" + (currentStageIndex + 1);
+            screenName = "Stage-" + (currentStageIndex + 1);
         }
         else if (x == 2)
         {
-            p = "Lost";
+            screenName = "Lost";
         }
         else if (x == 3)
         {
-            p = "Stage Selection";
+            screenName = "Stage Selection";
         }
         else if (x == 4)
         {
-            p = "Win";
+            screenName = "Win";
         }
         else if (x == 6)
         {
-            p = "Map";
+            screenName = "Map";
         }
         else if (x == 9)
         {
-            p = "Market";
+            screenName = "Market";
         }
         else if (x == 10)
         {
-            p = "LeaderBoard";
+            screenName = "LeaderBoard";
         }
         else if (x == 11)
         {
-            p = "Bonus -" + (helperscript.CurrentBonusIndex + 1);
+            screenName = "Bonus -" + (helperscript.CurrentBonusIndex + 1);
         }
 
-        if (p != string.Empty)
+        if (screenName != string.Empty)
         {
-            helperscript.LogScreen(p);
+            helperscript.LogScreen(screenName);
         }
     }
 
     public static Features GetBonusFeatures()
     {
-        Features x = new Features();
-        x.CountLaser2 = 999;
-        x.CountShots2 = 999;
+        Features bonusFeatures = new Features();
+        bonusFeatures.CountLaser2 = 999;
+        bonusFeatures.CountShots2 = 999;
         if (currentFeatures == null)
         {
             currentFeatures = new Features();
         }
-        x.IsLaser2 = currentFeatures.IsLaser2;
-        x.Laser = currentFeatures.Laser;
-        x.IsFireB = currentFeatures.IsFireB;
-        x.CountFireB = 999;
+        bonusFeatures.IsLaser2 = currentFeatures.IsLaser2;
+        bonusFeatures.Laser = currentFeatures.Laser;
+        bonusFeatures.IsFireB = currentFeatures.IsFireB;
+        bonusFeatures.CountFireB = 999;
         if (helperscript.CurrentBonusIndex == 1)
         {
-            x.IsMissile = currentFeatures.IsMissile;
-            x.CountMissile = 999;
+            bonusFeatures.IsMissile = currentFeatures.IsMissile;
+            bonusFeatures.CountMissile = 999;
         }
-        return x;
+        return bonusFeatures;
     }
 
     public static void RemoveBonusItems()
@@ -470,7 +470,7 @@ public static class helperscript
         }
 
         LastConfig lss = helperscript.GetConfig();
-        Features y = currentFeatures;
+        Features current = currentFeatures;
         string[] as1 = new string[lss.features.Length];
         string shots2 = helperscript.FindValueInArray(lss.features, "shots2");
         string laser2 = helperscript.FindValueInArray(lss.features, "laser2");
@@ -481,57 +481,57 @@ public static class helperscript
         string fireB = helperscript.FindValueInArray(lss.features, "fireB");
         if (shots2 == null)
         {
-            lss.features = helperscript.UpdateArrayString(lss.features, "shots2:" + y.CountShots2);
+            lss.features = helperscript.UpdateArrayString(lss.features, "shots2:" + current.CountShots2);
         }
         else
         {
             int ind = System.Array.IndexOf(lss.features, shots2);
-            lss.features[ind] = "shots2:" + y.CountShots2;
+            lss.features[ind] = "shots2:" + current.CountShots2;
         }
 
         if (laser2 == null)
         {
-            lss.features = helperscript.UpdateArrayString(lss.features, "laser2:" + y.CountLaser2);
+            lss.features = helperscript.UpdateArrayString(lss.features, "laser2:" + current.CountLaser2);
         }
         else
         {
             int ind = System.Array.IndexOf(lss.features, laser2);
-            lss.features[ind] = "laser2:" + y.CountLaser2;
+            lss.features[ind] = "laser2:" + current.CountLaser2;
         }
 
         if (missile == null)
         {
-            lss.features = helperscript.UpdateArrayString(lss.features, "missile:" + y.CountMissile);
+            lss.features = helperscript.UpdateArrayString(lss.features, "missile:" + current.CountMissile);
         }
         else
         {
             int ind = System.Array.IndexOf(lss.features, missile);
-            lss.features[ind] = "missile:" + y.CountMissile;
+            lss.features[ind] = "missile:" + current.CountMissile;
         }
 
-        if (heavy == null && y.IsHeavy)
+        if (heavy == null && current.IsHeavy)
         {
             lss.features = helperscript.UpdateArrayString(lss.features, "heavy");
         }
 
-        if (orange == null && y.IsOrange)
+        if (orange == null && current.IsOrange)
         {
             lss.features = helperscript.UpdateArrayString(lss.features, "orange");
         }
 
-        if (purple == null && y.IsPurple)
+        if (purple == null && current.IsPurple)
         {
             lss.features = helperscript.UpdateArrayString(lss.features, "purple");
         }
 
         if (fireB == null)
         {
-            lss.features = helperscript.UpdateArrayString(lss.features, "fireB:" + y.CountFireB);
+            lss.features = helperscript.UpdateArrayString(lss.features, "fireB:" + current.CountFireB);
         }
         else
         {
             int ind = System.Array.IndexOf(lss.features, fireB);
-            lss.features[ind] = "fireB:" + y.CountFireB;
+            lss.features[ind] = "fireB:" + current.CountFireB;
         }
 
         SaveConfig(lss);
@@ -544,8 +544,8 @@ public static class helperscript
         if (x == 1)
         {
             config.turretSpeed = 1.0f;
-            Features y = helperscript.currentFeatures;
-            if (currentFeatures != null && y.Laser)
+            Features features = helperscript.currentFeatures;
+            if (currentFeatures != null && features.Laser)
             {
                 config.laserLimit = 20;
             }
@@ -558,8 +558,8 @@ public static class helperscript
         else if (x == 2)
         {
             config.turretSpeed = 1.0f;
-            Features y = helperscript.currentFeatures;
-            if (currentFeatures != null && y.Laser)
+            Features features = helperscript.currentFeatures;
+            if (currentFeatures != null && features.Laser)
             {
                 config.laserLimit = 25;
             }
@@ -739,29 +739,29 @@ public static class helperscript
         }
         else
         {
-            string[] strArray2 = new string[] { item };
+            string[] itemArray = new string[] { item };
             string[] array = _oldarray;
             _oldarray = new string[array.Length + 1];
             array.CopyTo(_oldarray, 0);
-            strArray2.CopyTo(_oldarray, array.Length);
+            itemArray.CopyTo(_oldarray, array.Length);
         }
         return _oldarray;
     }
 
     public static int[] UpdateArrayInt(int[] _oldarray, int item)
     {
-        int[] strArray2 = new int[] { item };
+        int[] itemArray = new int[] { item };
         int[] array = _oldarray;
         _oldarray = new int[array.Length + 1];
         array.CopyTo(_oldarray, 0);
-        strArray2.CopyTo(_oldarray, array.Length);
+        itemArray.CopyTo(_oldarray, array.Length);
 
         return _oldarray;
     }
 
     public static int[] UpdateArrayIntAtIndex(int[] _oldarray, int item, int index)
     {
-        int[] strArray2 = new int[] { item };
+        int[] itemArray = new int[] { item };
         int[] array = _oldarray;
         _oldarray = new int[index];
         array.CopyTo(_oldarray, 0);
@@ -774,13 +774,13 @@ public static class helperscript
         {
             return null;
         }
-        string ex = System.Array.Find(array, element => element == item || element.StartsWith(item + ":", StringComparison.Ordinal));
+        string match = System.Array.Find(array, element => element == item || element.StartsWith(item + ":", StringComparison.Ordinal));
 
-        if (ex == null)
+        if (match == null)
         {
             return null;
         }
-        return ex;
+        return match;
     }
 
     public static LastConfig GetConfig()
@@ -969,10 +969,10 @@ public static class helperscript
 
     public static void SActive(string item, bool val)
     {
-        GameObject hui = GameObject.Find(item);
-        if (hui != null)
+        GameObject target = GameObject.Find(item);
+        if (target != null)
         {
-            hui.SetActive(val);
+            target.SetActive(val);
         }
     }
 
