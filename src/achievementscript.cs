@@ -21,8 +21,8 @@ public class achievementscript : MonoBehaviour {
 	/// other than "awards" opens medals.
 	/// </summary>
 	public void DynamicBtn(){
-		string crnt = helperscript.GetText ("awardBtnTxt");
-		if(crnt.ToLower()=="awards"){
+		string label = helperscript.GetText ("awardBtnTxt");
+		if(label.ToLower()=="awards"){
 			Badges ();
 		}else {
 			Medals ();

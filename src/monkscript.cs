@@ -9,28 +9,28 @@ public class monkscript : MonoBehaviour
 	private GameObject bigMonk;
 	private GameObject prefabInstanceMonk;
 	public GameObject monkFab;
-	private DateTime? dt;
+	private DateTime? reachedTopAt;
     // Use this for initialization
     void Start()
     {
 		prefabInstanceMonk = null;
-		dt = null;
+		reachedTopAt = null;
     }
 	
 	// Update is called once per frame
 	void Update(){
 		if (prefabInstanceMonk != null) {		
 			if (prefabInstanceMonk.transform.position.y > 3) {
-				if (dt == null) {					
-					dt = DateTime.Now;
-				} else if (DateTime.Now.Subtract (dt.Value).TotalSeconds > 3) {
-					dt = null;
+				if (reachedTopAt == null) {					
+					reachedTopAt = DateTime.Now;
+				} else if (DateTime.Now.Subtract (reachedTopAt.Value).TotalSeconds > 3) {
+					reachedTopAt = null;
 					transform.gameObject.GetComponent<Animator> ().SetTrigger ("walk");
 					Destroy(prefabInstanceMonk.gameObject);	
-					cannonscript csr = GameObject.Find ("cannon").GetComponent<cannonscript> ();
-					csr.isDragon = true;
+					cannonscript cannon = GameObject.Find ("cannon").GetComponent<cannonscript> ();
+					cannon.isDragon = true;
 					singeltonscript.MuteMusic ();
-					csr.ManageEnd ();
+					cannon.ManageEnd ();
 				}
 			} else {
 				//speed

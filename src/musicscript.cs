@@ -10,8 +10,8 @@ public static class musicscript
 
 	public static void Play(string loc,float vol)
 	{
-		bool music=loc.Contains("music");
-		if (helperscript.music && music)
+		bool isMusic=loc.Contains("music");
+		if (helperscript.music && isMusic)
 		{
 			GameObject gobj=GameObject.Find(loc);
 			if(gobj!=null)
@@ -20,7 +20,7 @@ public static class musicscript
 				gobj.audio.Play();	
 			}
 		}
-		else if (helperscript.sEffects && !music)
+		else if (helperscript.sEffects && !isMusic)
 		{
 			GameObject gobj=GameObject.Find(loc);
 			if(gobj!=null)
@@ -40,8 +40,8 @@ public static class musicscript
 	}
 	public static void Stop(string loc)
 	{
-		bool music=loc.Contains("music");
-		if (music)
+		bool isMusic=loc.Contains("music");
+		if (isMusic)
 		{
 			GameObject gobj=GameObject.Find(loc);
 			if(gobj!=null)
@@ -49,7 +49,7 @@ public static class musicscript
 				gobj.audio.Stop();	
 			}
 		}
-		else if (!music)
+		else if (!isMusic)
 		{
 			GameObject gobj=GameObject.Find(loc);
 			if(gobj!=null)
