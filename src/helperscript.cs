@@ -104,8 +104,7 @@ public static class helperscript
         gd.City = ci;
         gd.Country = co;
         gd.CountryCode = cd;
-        string pp = ci + ";" + co + ";" + cd;
-        PlayerPrefs.SetString("cicocd", pp);
+        PlayerPrefs.SetString("cicocd", ci + ";" + co + ";" + cd);
         geo = gd;
         return gd;
     }
@@ -136,8 +135,7 @@ public static class helperscript
 
     public static int PlayCount()
     {
-        int pc = PlayerPrefs.GetInt("PlayCount");
-        return pc;
+        return PlayerPrefs.GetInt("PlayCount");
     }
 
     public static int GetSetPlayCount()
@@ -660,8 +658,7 @@ public static class helperscript
 
     public static int StagePoints(int stage)
     {
-        int p = 20;
-        return p;
+        return 20;
     }
 
     public static void LogScreen(string name)
@@ -817,8 +814,7 @@ public static class helperscript
                         }
                         reader.Close();
                     }
-                    LastConfig cc = (LastConfig)ObjectToXML(converted, conf.GetType());
-                    cConfig = cc;
+                    cConfig = (LastConfig)ObjectToXML(converted, conf.GetType());
                 }
                 return cConfig;
             }
@@ -913,8 +909,7 @@ public static class helperscript
 
     public static int GetRated()
     {
-        int x = PlayerPrefs.GetInt("BnbRate");
-        return x;
+        return PlayerPrefs.GetInt("BnbRate");
     }
 
     public static void SetRated(int x)
@@ -1063,9 +1058,7 @@ public static class helperscript
     public static string toMMSS(float time)
     {
         TimeSpan tSpan = new TimeSpan(0, 0, (int)(time));
-        string timeVal = tSpan.Minutes.ToString("00") + ":" + tSpan.Seconds.ToString("00");
-
-        return timeVal;
+        return tSpan.Minutes.ToString("00") + ":" + tSpan.Seconds.ToString("00");
     }
 
     public static void SetTextColor(string Comp, Color color)
@@ -1079,8 +1072,7 @@ public static class helperscript
 
     public static int GetVersion()
     {
-        int v = PlayerPrefs.GetInt("versionNumber");
-        return v;
+        return PlayerPrefs.GetInt("versionNumber");
     }
 
     public static int SetVersion(int x)

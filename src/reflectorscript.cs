@@ -11,8 +11,7 @@ public class reflectorscript : MonoBehaviour {
 	void Update () {
 		if(pinched)
 		{
-			Vector3 changevec = new Vector3(orignialSize.x,transform.localScale.y+0.01f,0);
-			transform.localScale = changevec;
+			transform.localScale = new Vector3(orignialSize.x,transform.localScale.y+0.01f,0);
 			if(transform.localScale.y >= orignialSize.y)
 			{
 				pinched = false;
@@ -22,8 +21,7 @@ public class reflectorscript : MonoBehaviour {
 	void OnCollisionEnter2D (Collision2D coll) {
 		// A hit during regrowth keeps the height it had before the first hit as the target.
 		if (!pinched) orignialSize = transform.localScale;
-		Vector3 changevec = new Vector3(orignialSize.x,0.5f,0);
-		transform.localScale = changevec;
+		transform.localScale = new Vector3(orignialSize.x,0.5f,0);
 		pinched = true;
 	}
 }

@@ -16,10 +16,8 @@ public static class twitterscript{
 	{
 		descriptionParam = desc;
 
-		string strCaptionResult = name;
-
 		Application.OpenURL (TWITTER_ADDRESS +
-			                                "?text=" + WWW.EscapeURL(strCaptionResult + "\n" + descriptionParam + "\nGet the Game:\n" +appStoreLink ));
+			                                "?text=" + WWW.EscapeURL(name + "\n" + descriptionParam + "\nGet the Game:\n" +appStoreLink ));
 
 	}
 }

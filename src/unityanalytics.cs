@@ -15,12 +15,11 @@ public class unityanalytics : MonoBehaviour {
 	/// </summary>
 	public void Analytics(int totalstages,int currentStage,int totalCoins,string eventname)
 	{
-		string eventNval = eventname;
 		var eventParams = new Dictionary<string, object>();
 		eventParams.Add("currentstage", currentStage);
 		eventParams.Add("stages", totalstages);
 		eventParams.Add("coins", totalCoins);
 
-		UnityAnalytics.CustomEvent (eventNval, eventParams);
+		UnityAnalytics.CustomEvent (eventname, eventParams);
 	}
 }
