@@ -113,6 +113,7 @@ public static class helperscript
     {
         if (geo == null)
         {
+            // "null" is the default used to detect that no value has been stored.
             string stored = PlayerPrefs.GetString("cicocd", "null");
             if (stored == "null")
             {
@@ -133,6 +134,9 @@ public static class helperscript
         return geo;
     }
 
+    /// <summary>
+    /// The count is read only. GetSetPlayCount is the one that advances it.
+    /// </summary>
     public static int PlayCount()
     {
         return PlayerPrefs.GetInt("PlayCount");
@@ -216,6 +220,11 @@ public static class helperscript
         }
     }
 
+    /// <summary>
+    /// The marker counts as fresh when it is within one play of the current play count. For
+    /// example, play count 5 and marker 4 give a difference of 1, so this returns true. A marker of
+    /// 3 would give 2, so it returns false.
+    /// </summary>
     public static bool GetAdWatcher()
     {
         int cp = helperscript.PlayCount();
@@ -236,6 +245,10 @@ public static class helperscript
         return false;
     }
 
+    /// <summary>
+    /// lastScene is recorded before loading so RemoveBonusItems can tell that the player has just
+    /// left the bonus scene.
+    /// </summary>
     public static void LoadLevelCustom(int x)
     {
         lastScene = Application.loadedLevel;
@@ -255,6 +268,10 @@ public static class helperscript
         Application.LoadLevel(x);
     }
 
+    /// <summary>
+    /// Turning the double laser off halves the laser limit. For example, 40 becomes 20, and integer
+    /// division drops any odd remainder.
+    /// </summary>
     public static void CloseAllFeatures()
     {
         if (currentFeatures != null)
@@ -326,11 +343,16 @@ public static class helperscript
         }
     }
 
+    /// <summary>
+    /// Bonus counts are 999 so power-ups never run out in a bonus stage. Only the on/off flags
+    /// carry over from the current features.
+    /// </summary>
     public static Features GetBonusFeatures()
     {
         Features bonusFeatures = new Features();
         bonusFeatures.CountLaser2 = 999;
         bonusFeatures.CountShots2 = 999;
+        // Creating an empty feature set here keeps the flag copies below from dereferencing null.
         if (currentFeatures == null)
         {
             currentFeatures = new Features();
@@ -339,6 +361,7 @@ public static class helperscript
         bonusFeatures.Laser = currentFeatures.Laser;
         bonusFeatures.IsFireB = currentFeatures.IsFireB;
         bonusFeatures.CountFireB = 999;
+        // Only bonus stage index 1 offers the missile. Other bonus stages leave its count at 0.
         if (helperscript.CurrentBonusIndex == 1)
         {
             bonusFeatures.IsMissile = currentFeatures.IsMissile;
@@ -375,6 +398,7 @@ public static class helperscript
 
             string laser = helperscript.FindValueInArray(lss.features, "laser");
 
+            // Owning the laser raises the saved limit to 20 before it is copied to the cannon.
             if (laser != null)
             {
                 lss.cannon.laserLimit = 20;
@@ -1106,9 +1130,6 @@ public static class helperscript
         return false;
     }
 
-    /// <summary>
-    /// "null" is the default used to detect that no value has been stored.
-    /// </summary>
     private static bool GoogleClient()
     {
         try
@@ -1131,7 +1152,6 @@ public static class helperscript
         XmlSerializer serializer = null;
         XmlTextReader xmlReader = null;
         object obj = null;
-        // The count is read only. GetSetPlayCount is the one that advances it.
         try
         {
             strReader = new StringReader(xml);
@@ -1218,11 +1238,6 @@ public class StageInfo
 
     public CustomPos background { get; set; }
 
-    /// <summary>
-    /// The marker counts as fresh when it is within one play of the current play count. For
-    /// example, play count 5 and marker 4 give a difference of 1, so this returns true. A marker of
-    /// 3 would give 2, so it returns false.
-    /// </summary>
     public int[] boxPos { get; set; }
 
     public List<CustomPos> reflector { get; set; }
@@ -1241,10 +1256,6 @@ public class CannonConfig
 
     public int laserLimit { get; set; }
 
-    /// <summary>
-    /// lastScene is recorded before loading so RemoveBonusItems can tell that the player has just
-    /// left the bonus scene.
-    /// </summary>
     public int ball { get; set; }
 
     public int cannon { get; set; }
@@ -1269,10 +1280,6 @@ public class Features
 
     public int CountMissile { get; set; }
 
-    /// <summary>
-    /// Turning the double laser off halves the laser limit. For example, 40 becomes 20, and integer
-    /// division drops any odd remainder.
-    /// </summary>
     public bool IsMissile { get; set; }
 
     public bool IsHeavy { get; set; }
@@ -1340,26 +1347,16 @@ public class FirstEntry
 
     public Guid Guid { get; set; }
 
-    /// <summary>
-    /// Bonus counts are 999 so power-ups never run out in a bonus stage. Only the on/off flags
-    /// carry over from the current features.
-    /// </summary>
     public int UId { get; set; }
 
     public int Score { get; set; }
 
-    /// <summary>
-    /// Creating an empty feature set here keeps the flag copies below from dereferencing null.
-    /// </summary>
     public int BallCount { get; set; }
 
     public int LLimit { get; set; }
 
     public int TSpeed { get; set; }
 
-    /// <summary>
-    /// Only bonus stage index 1 offers the missile. Other bonus stages leave its count at 0.
-    /// </summary>
     public int Version { get; set; }
 
     public int Stages { get; set; }
@@ -1398,9 +1395,6 @@ public class WorldScore
 
     public List<RankUser> TopTen { get; set; }
 
-    /// <summary>
-    /// Owning the laser raises the saved limit to 20 before it is copied to the cannon.
-    /// </summary>
     public List<RankUser> CurrentUserList { get; set; }
 
     public string Msg { get; set; }
