@@ -52,8 +52,8 @@ public class playerscript : MonoBehaviour {
 				GameObject cptdelete = enemyParent.transform.GetChild(j).gameObject;
 				Destroy(cptdelete);
 			}			
-			GameObject cpt = enemyParent.transform.GetChild(0).gameObject;
-			enemyParent = cpt;
+			GameObject firstChild = enemyParent.transform.GetChild(0).gameObject;
+			enemyParent = firstChild;
 			collision.collider.gameObject.GetComponent<SpriteRenderer>().sprite = null;
 			DestoryAndBLastEnemy(collision.collider.gameObject.transform.position);
 		}
@@ -88,9 +88,9 @@ public class playerscript : MonoBehaviour {
 
 				// Label text is expected as one prefix character followed by digits, e.g. "x3"
 				// gives 3; a non-numeric remainder makes Convert throw.
-				string gt = innerText.GetComponent<TextMesh>().text.Substring(1);
-				int rounds2 = System.Convert.ToInt32(gt);
-				helperscript.BallCountChange(rounds2);
+				string labelDigits = innerText.GetComponent<TextMesh>().text.Substring(1);
+				int roundCount = System.Convert.ToInt32(labelDigits);
+				helperscript.BallCountChange(roundCount);
 				cannon.GetComponent<cannonscript>().FirePowerReflect();
 			}
 			Destroy(collision.collider.gameObject);
@@ -111,15 +111,15 @@ public class playerscript : MonoBehaviour {
 			// Only the first contact point drives the bounce logic.
 			ContactPoint2D contact = collision.contacts[0];
 			
-			float hitPoints = Vector2.Distance(lastHitPoint, contact.point);
+			float hitDistance = Vector2.Distance(lastHitPoint, contact.point);
 			// Repeated hits within 0.1 units of the last contact are treated as the same bounce
 			// and do not advance the waypoint index.
-			if(lastHitPoint != contact.point && hitPoints > 0.1)
+			if(lastHitPoint != contact.point && hitDistance > 0.1)
 			{
 				lastHitPoint = contact.point;
 				// A near-repeat hit (0.1 to 0.3 away) steps the index back so the following
 				// increment leaves it on the same waypoint.
-				if(hitPoints < 0.3 && collisionCount > 0)
+				if(hitDistance < 0.3 && collisionCount > 0)
 				{
 					collisionCount--;
 				}
@@ -134,23 +134,23 @@ public class playerscript : MonoBehaviour {
 				Vector2 nextDirec = new Vector2();
 				if(helperscript.wayPointList != null && helperscript.wayPointList.Count > collisionCount)
 				{
-					hitPoints = Vector2.Distance(contact.point, helperscript.wayPointList[collisionCount].hitPoint);
-					Vector3 sideeffect = Vector3.Reflect(oldVelocity, contact.normal);
-					Vector3 node = helperscript.wayPointList[collisionCount].direction;
+					hitDistance = Vector2.Distance(contact.point, helperscript.wayPointList[collisionCount].hitPoint);
+					Vector3 reflected = Vector3.Reflect(oldVelocity, contact.normal);
+					Vector3 plannedDirection = helperscript.wayPointList[collisionCount].direction;
 					// Distance between two unit vectors runs from 0 to 2; below 1.9 excludes only
 					// near-opposite directions.
-					float dfdfdf = Vector2.Distance(sideeffect.normalized, node.normalized);
+					float directionGap = Vector2.Distance(reflected.normalized, plannedDirection.normalized);
 
 					// Snap to the planned direction only if the reflection roughly agrees and the
 					// hit lies within 1 unit of the planned hit point; otherwise do a plain
 					// reflection.
-					if(dfdfdf < 1.9 && hitPoints < 1.0)
+					if(directionGap < 1.9 && hitDistance < 1.0)
 					{
 						nextDirec = helperscript.wayPointList[collisionCount].direction.normalized;
-						Vector2 nextDirec1 = new Vector2();
-						nextDirec1.x = nextDirec.x * magnitude;
-						nextDirec1.y = nextDirec.y * magnitude;
-						rigidbody2D.velocity = nextDirec1;
+						Vector2 nextVelocity = new Vector2();
+						nextVelocity.x = nextDirec.x * magnitude;
+						nextVelocity.y = nextDirec.y * magnitude;
+						rigidbody2D.velocity = nextVelocity;
 					}
 					else 
 					{
@@ -236,17 +236,17 @@ public class playerscript : MonoBehaviour {
 		}
 
 	}
-	void DestoryAndBLastEnemy(Vector3 enemy)
+	void DestoryAndBLastEnemy(Vector3 enemyPos)
 	{
 		singeltonscript.MuteMusic ();
 		musicscript.Play("blastSound", 1.0F);
 	
 		// z of -1 places the blast in front of the enemy sprite.
-		GameObject cpt = Instantiate(blastEnemy, new Vector3(enemy.x, enemy.y, -1), Quaternion.Euler(0, 0, 45)) as GameObject;
-		cpt.name = "winningBlast";
+		GameObject blast = Instantiate(blastEnemy, new Vector3(enemyPos.x, enemyPos.y, -1), Quaternion.Euler(0, 0, 45)) as GameObject;
+		blast.name = "winningBlast";
 		Vector3 enemySizeDifference = GetEnemySize();
-		Vector3 resizedVector = new Vector3(cpt.transform.localScale.x + enemySizeDifference.x, cpt.transform.localScale.y + enemySizeDifference.y);
-		cpt.transform.localScale = resizedVector;
+		Vector3 resizedVector = new Vector3(blast.transform.localScale.x + enemySizeDifference.x, blast.transform.localScale.y + enemySizeDifference.y);
+		blast.transform.localScale = resizedVector;
 		Destroy(gameObject);
 	}
 
@@ -270,10 +270,10 @@ public class playerscript : MonoBehaviour {
 
 	void WetherToBlastOther()
 	{
-		GameObject cpt = GameObject.Find("enemy");
-		if(cpt != null)
+		GameObject enemy = GameObject.Find("enemy");
+		if(enemy != null)
 		{
-			float distance = Vector2.Distance(transform.position, cpt.transform.position);
+			float distance = Vector2.Distance(transform.position, enemy.transform.position);
 			// A ball stopping within 1.3 units of the enemy also destroys it.
 			if(distance < 1.3)
 			{
@@ -284,10 +284,10 @@ public class playerscript : MonoBehaviour {
 					GameObject cptdelete = enemyParent.transform.GetChild(j).gameObject;
 					Destroy(cptdelete);
 				}			
-				GameObject cpt1 = enemyParent.transform.GetChild(0).gameObject;
-				enemyParent = cpt1;
+				GameObject firstChild = enemyParent.transform.GetChild(0).gameObject;
+				enemyParent = firstChild;
 				enemyParent.gameObject.GetComponent<SpriteRenderer>().sprite = null;
-				DestoryAndBLastEnemy(cpt.transform.position);
+				DestoryAndBLastEnemy(enemy.transform.position);
 			}
 			Debug.Log(distance);
 		}
