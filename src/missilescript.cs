@@ -46,14 +46,14 @@ public class missilescript : MonoBehaviour
 			helperscript.doFollowBall = false;
         } 
 		else if(collision.collider.gameObject.transform.parent!=null && collision.collider.gameObject.transform.parent.name == "enemy"){
-			GameObject en = GameObject.Find("enemy");
+			GameObject enemyParent = GameObject.Find("enemy");
 			// Starting at 1 keeps child 0 of "enemy" and destroys all its other parts.
-			for(int i=1;i<en.transform.childCount;i++){					
-				GameObject del = en.transform.GetChild(i).gameObject;
+			for(int i=1;i<enemyParent.transform.childCount;i++){					
+				GameObject del = enemyParent.transform.GetChild(i).gameObject;
 				Destroy (del);
 			}
-			GameObject no_col = en.transform.GetChild(0).gameObject;
-			en = no_col;
+			GameObject firstChild = enemyParent.transform.GetChild(0).gameObject;
+			enemyParent = firstChild;
 			collision.collider.gameObject.GetComponent<SpriteRenderer>().sprite = null;
 			DestoryAndBLastEnemy (collision.collider.gameObject.transform.position);
 			helperscript.doFollowBall = false;
@@ -78,13 +78,13 @@ public class missilescript : MonoBehaviour
 			helperscript.doFollowBall = false;
 		}
 	}
-	private void DestoryAndBLastEnemy(Vector3 enemy){	
+	private void DestoryAndBLastEnemy(Vector3 enemyPos){	
 		singeltonscript.MuteMusic();
 		musicscript.Play ("blastSound",1);
-		GameObject blastEmObjcect = Instantiate (blastEnemy, new Vector3 (enemy.x, enemy.y, -1), Quaternion.Euler(new Vector3(0,0,45))) as GameObject;
+		GameObject blast = Instantiate (blastEnemy, new Vector3 (enemyPos.x, enemyPos.y, -1), Quaternion.Euler(new Vector3(0,0,45))) as GameObject;
 		Vector3 size = GetEnemySize ();
-		Vector3 sizeBl = new Vector3 (blastEmObjcect.transform.localScale.x + size.x , blastEmObjcect.transform.localScale.y + size.y);
-		blastEmObjcect.transform.localScale  =sizeBl;
+		Vector3 blastSize = new Vector3 (blast.transform.localScale.x + size.x , blast.transform.localScale.y + size.y);
+		blast.transform.localScale  =blastSize;
 		Destroy (gameObject);
 	}
 	private void DestoryAndBLast(){	
@@ -97,46 +97,46 @@ public class missilescript : MonoBehaviour
 		SelfDestroy ();
 	
 	}
-	private void DestroyNearBricks(GameObject gbject){
+	private void DestroyNearBricks(GameObject hitBrick){
 		// The blast is placed halfway between the brick and the ball, where the two touch.
-		float x = (gbject.transform.position.x + transform.position.x)/2;
-		float y = (gbject.transform.position.y + transform.position.y)/2;
+		float x = (hitBrick.transform.position.x + transform.position.x)/2;
+		float y = (hitBrick.transform.position.y + transform.position.y)/2;
 		singeltonscript.MuteMusic();
 		musicscript.Play ("smBlastSound",1);
 		Instantiate (blastExp,new Vector3(x,y,0), Quaternion.identity);	
 		// Brick names must be "brick" plus a number. Up to two bricks by number on each side are
 		// checked, but they are destroyed only if they lie within 0.5 units of the hit brick.
-		int nc = Convert.ToInt32(gbject.name.Replace ("brick", string.Empty));
+		int brickNumber = Convert.ToInt32(hitBrick.name.Replace ("brick", string.Empty));
 		var bricks = new System.Collections.Generic.List<GameObject>();
-		GameObject gbojx = GameObject.Find ("brick" + (nc - 2));
+		GameObject gbojx = GameObject.Find ("brick" + (brickNumber - 2));
 		if (gbojx != null) {
 			
 			bricks.Add (gbojx);
 		}
-		GameObject gboj0 = GameObject.Find ("brick" + (nc-1));
+		GameObject gboj0 = GameObject.Find ("brick" + (brickNumber-1));
 		
 		if (gboj0 != null) {
 			
 			bricks.Add (gboj0);
 		}
-		GameObject gboj1 = GameObject.Find ("brick" + (nc+1));
+		GameObject gboj1 = GameObject.Find ("brick" + (brickNumber+1));
 		if (gboj1 != null) {
 			
 			bricks.Add (gboj1);
 		}
-		GameObject gboj2 = GameObject.Find ("brick" + (nc+2));
+		GameObject gboj2 = GameObject.Find ("brick" + (brickNumber+2));
 		if (gboj2 != null) {
 			
 			bricks.Add (gboj2);
 		}
 		for (int i = 0; i < bricks.Count; i++) {
 			GameObject br = bricks [i];
-			float dist = Vector2.Distance (br.transform.position, gbject.transform.position);
+			float dist = Vector2.Distance (br.transform.position, hitBrick.transform.position);
 			if (dist < 0.5) {
 				Destroy (br);
 			}
 		}
-		Destroy (gbject);
+		Destroy (hitBrick);
 
 		SelfDestroy ();
 		
@@ -154,9 +154,9 @@ public class missilescript : MonoBehaviour
 		transform.localScale=v3;
 		StartCoroutine(Wait(1f));
 	}
-	private IEnumerator Wait (float x)
+	private IEnumerator Wait (float seconds)
 	{
-		yield return new WaitForSeconds (x);
+		yield return new WaitForSeconds (seconds);
 		Destroy (gameObject);
 	}
 	private Vector3 GetEnemySize (){
