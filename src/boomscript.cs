@@ -86,9 +86,9 @@ public class boomscript : MonoBehaviour {
 		
 		// The sprite check stops a second call from restarting the fade.
 		if (enemy != null && enemy.GetComponent<SpriteRenderer> ().sprite != ExplodedSprite) {
-			Color tmp = enemy.GetComponent<SpriteRenderer>().color;
-			tmp.a = 0;
-			enemy.GetComponent<SpriteRenderer>().color = tmp;
+			Color color = enemy.GetComponent<SpriteRenderer>().color;
+			color.a = 0;
+			enemy.GetComponent<SpriteRenderer>().color = color;
 			enemy.transform.position = new Vector3(enemy.transform.position.x, enemy.transform.position.y, 0f);
 			enemy.GetComponent<SpriteRenderer> ().sprite = ExplodedSprite;
 			
@@ -101,12 +101,12 @@ public class boomscript : MonoBehaviour {
 	}
 
 	private void IncreaseOpacity(){
-		Color tmp = enemy.GetComponent<SpriteRenderer>().color;
+		Color color = enemy.GetComponent<SpriteRenderer>().color;
 		// At 0.8 alpha per second, fading from 0 to 0.9 takes about 1.1 seconds.
 		float incrementer = Time.deltaTime*0.8f;
-		tmp.a = tmp.a + incrementer;
-		enemy.GetComponent<SpriteRenderer>().color = tmp;
-		if (tmp.a >= 0.9) {
+		color.a = color.a + incrementer;
+		enemy.GetComponent<SpriteRenderer>().color = color;
+		if (color.a >= 0.9) {
 			isAnimating = false;
 			helperscript.GameStatus = 1;
 			helperscript.lostStageCount = 0;
