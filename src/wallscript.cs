@@ -91,10 +91,10 @@ public class wallscript : MonoBehaviour {
 			CreateRoundsColl ();
 
 			Coroutine coroutine = null;
-			string bz = GetInitMessage();
+			string initMessage = GetInitMessage();
 			cannonscript csc = cannon.GetComponent<cannonscript>();
 
-			coroutine = StartCoroutine (csc.blinkZoomMessage (bz, coroutine));
+			coroutine = StartCoroutine (csc.blinkZoomMessage (initMessage, coroutine));
 			csc.Activate();
 						
 			Vector3 camerPos = new Vector3 (helperscript.initCam.x, helperscript.initCam.y, camer.transform.position.z);
@@ -240,9 +240,9 @@ public class wallscript : MonoBehaviour {
 	/// </summary>
 	public void InitiateCannonBall(){
 
-		GameObject existingCannon = GameObject.Find ("cannonball");
-		if (existingCannon != null) {
-			Destroy (existingCannon);
+		GameObject existingBall = GameObject.Find ("cannonball");
+		if (existingBall != null) {
+			Destroy (existingBall);
 		}
 
 
@@ -270,9 +270,9 @@ public class wallscript : MonoBehaviour {
 
 	public void InitiateMissile(){
 		
-		GameObject existingCannon = GameObject.Find ("missile");
-		if (existingCannon != null) {
-			Destroy (existingCannon);
+		GameObject existingMissile = GameObject.Find ("missile");
+		if (existingMissile != null) {
+			Destroy (existingMissile);
 		}
 
 
