@@ -313,10 +313,10 @@ public class rankingscript : MonoBehaviour {
 			{
 				helperscript.SetUId(result.Data.UId);
 			}
-			List<RankUser> txx = result.Data.TopTen;
-			if (txx != null && txx.Count > 0) {
-				topGuys = txx;
-				int count = txx.Count < 7 ? txx.Count : 7;
+			List<RankUser> topTen = result.Data.TopTen;
+			if (topTen != null && topTen.Count > 0) {
+				topGuys = topTen;
+				int count = topTen.Count < 7 ? topTen.Count : 7;
 				// index marks one past the last shown top-list row; the window covers index-7
 				// through index-1.
 				index = count;
@@ -325,7 +325,7 @@ public class rankingscript : MonoBehaviour {
 					int rr = i + 1;
 					string cell = "tCell" + rr;
 
-					SetCell(cell, txx[i]);
+					SetCell(cell, topTen[i]);
 				}
 			}
 			List<RankUser> currlist = result.Data.CurrentUserList;
@@ -441,8 +441,8 @@ public class rankingscript : MonoBehaviour {
 					}
 					double width = item.Rating * 17;
 					float wid = (float)width;
-					Vector3 cValr = child.transform.localScale;
-					Vector3 rating = new Vector3(wid, cValr.y);
+					Vector3 scale = child.transform.localScale;
+					Vector3 rating = new Vector3(wid, scale.y);
 					child.transform.localScale = rating;
 				}
 			}
@@ -450,9 +450,9 @@ public class rankingscript : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// FirstStime decides whether a returned UId is saved.
+	/// firstTimeEntry decides whether a returned UId is saved.
 	/// </summary>
-	IEnumerator WholeEntryCallback (WWW data, bool FirstStime) {
+	IEnumerator WholeEntryCallback (WWW data, bool firstTimeEntry) {
 		
 		yield return data;
 		loader.SetActive(false);
@@ -461,7 +461,7 @@ public class rankingscript : MonoBehaviour {
 			helperscript.SetText("extMsg", data.error);
 			helperscript.SetTextColor("extMsg", Color.red);
 		} else {
-			FillingBoard(data.text, FirstStime);
+			FillingBoard(data.text, firstTimeEntry);
 		}
 	}
 
@@ -547,12 +547,12 @@ public class rankingscript : MonoBehaviour {
 		{
 			// Throws if the response lacks "first_name" or "id".
 			IDictionary<string, object> dic = Facebook.MiniJSON.Json.Deserialize(result.Text) as IDictionary<string, object>;
-			string mfirst_name = dic["first_name"].ToString();
+			string firstName = dic["first_name"].ToString();
 			FbId = dic["id"].ToString();
 			
-			WholeEntryFB(mfirst_name, FbId);
+			WholeEntryFB(firstName, FbId);
 
-			helperscript.SetFBName(mfirst_name);
+			helperscript.SetFBName(firstName);
 		}
 	}
 
