@@ -284,7 +284,7 @@ public class menuscript : MonoBehaviour
             // Release
             isPressed = false;
 
-            Vector2 ray = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition);
+            Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition);
 
 
             if (lastHit.collider != null)
@@ -304,13 +304,13 @@ public class menuscript : MonoBehaviour
                  (Input.GetMouseButton(0)))
         {
 
-            Vector2 ray = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition);
+            Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition);
 
             if (!isPressed)
             {
                 // A press on a stage button highlights it at 0.7 and remembers it. A press on
                 // empty space starts a drag from that point.
-                RaycastHit2D hit = Physics2D.Raycast(ray, Vector2.zero);
+                RaycastHit2D hit = Physics2D.Raycast(touchPos, Vector2.zero);
 
                 if (hit.collider != null)
                 {
@@ -328,19 +328,19 @@ public class menuscript : MonoBehaviour
                 {
                     // Touch
                     isPressed = true;
-                    lastPos = ray;
+                    lastPos = touchPos;
                 }
             }
             else
             {
 
-                CustomPos dist = GetDistances(ray, lastPos);
+                CustomPos dist = GetDistances(touchPos, lastPos);
 
                 // GetDistances returns old minus new, so negating it moves the grid with the
                 // finger.
                 float _y = -dist.y;
 
-                MoveFrame(_y, ray);
+                MoveFrame(_y, touchPos);
             }
         }
         else if (Input.GetKeyDown(KeyCode.Escape))
@@ -374,9 +374,9 @@ public class menuscript : MonoBehaviour
     /// Any scroll drops a pending stage highlight, so releasing after a drag opens nothing. The
     /// upward limit is the height spanned by the rows.
     /// </summary>
-    private void MoveFrame(float d,Vector2 ray)
+    private void MoveFrame(float deltaY,Vector2 touchPos)
     {
-        Vector3 tempVec = new Vector3(prnt.transform.position.x, prnt.transform.position.y + d, 0);
+        Vector3 tempVec = new Vector3(prnt.transform.position.x, prnt.transform.position.y + deltaY, 0);
 
         if(lastHit.collider!=null)
         {
@@ -393,7 +393,7 @@ public class menuscript : MonoBehaviour
         else
         {
             prnt.transform.position = tempVec;
-            lastPos = ray;
+            lastPos = touchPos;
         }
     }
 
