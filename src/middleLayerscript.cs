@@ -118,11 +118,11 @@ public class middleLayerscript : MonoBehaviour
 		}
 		// The bonus level count controls the shown bonus buttons: 0 hides both, 1 hides only the
 		// second, anything higher shows both.
-		int bl = helperscript.GetBonusLevel ();
-		if (bl == 0) {
+		int bonusLevel = helperscript.GetBonusLevel ();
+		if (bonusLevel == 0) {
 			GameObject.Find ("bonus1").SetActive (false);
 			GameObject.Find ("bonus2").SetActive (false);
-		} else if(bl==1){
+		} else if(bonusLevel==1){
 			GameObject.Find ("bonus2").SetActive (false);
 		}
 
@@ -363,30 +363,30 @@ public class middleLayerscript : MonoBehaviour
 	public void CannonSelect(){		
 		// The clicked button's name picks the cannon, so the buttons must keep the names cann1 and
 		// cann2.
-		var currEvent = EventSystem.current.currentSelectedGameObject.name;
+		var selectedName = EventSystem.current.currentSelectedGameObject.name;
 		GameObject.Find ("cann1").transform.GetComponent<Image>().color = new Color32(160,160,160,255);
 		GameObject.Find ("cann2").transform.GetComponent<Image>().color = new Color32(160,160,160,255);
-		GameObject sltd = GameObject.Find (currEvent);
-		sltd.transform.GetComponent<Image>().color = new Color32(144,194,119,255);
-		if (currEvent == "cann1") {
+		GameObject selected = GameObject.Find (selectedName);
+		selected.transform.GetComponent<Image>().color = new Color32(144,194,119,255);
+		if (selectedName == "cann1") {
 			helperscript.cannConn = helperscript.DefaultCannon(1);
-		} else if (currEvent == "cann2") {
+		} else if (selectedName == "cann2") {
 			helperscript.cannConn = helperscript.DefaultCannon(2);
 		}
 	}
 		
 	public void BallSelect(){
-		var currEvent = EventSystem.current.currentSelectedGameObject.name;
+		var selectedName = EventSystem.current.currentSelectedGameObject.name;
 		GameObject.Find ("ball1").transform.GetComponent<Image>().color = new Color32(160,160,160,255);
 		GameObject.Find ("ball2").transform.GetComponent<Image>().color = new Color32(160,160,160,255);
 		GameObject.Find ("ball3").transform.GetComponent<Image>().color = new Color32(160,160,160,255);
-		GameObject sltd = GameObject.Find (currEvent);
-		sltd.transform.GetComponent<Image>().color = new Color32(144,194,119,255);
-		if (currEvent == "ball1") {
+		GameObject selected = GameObject.Find (selectedName);
+		selected.transform.GetComponent<Image>().color = new Color32(144,194,119,255);
+		if (selectedName == "ball1") {
 			helperscript.cannConn.ball = 1;
-		} else if (currEvent == "ball2") {
+		} else if (selectedName == "ball2") {
 			helperscript.cannConn.ball = 2;
-		}else if(currEvent == "ball3"){
+		}else if(selectedName == "ball3"){
 			helperscript.cannConn.ball = 3;
 		}
 	}
