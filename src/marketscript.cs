@@ -196,15 +196,15 @@ public class marketscript : MonoBehaviour
         helperscript.SetButtonValue("urScore", currScore.ToString());
         helperscript.SetButtonValue("urFire", currBallCount.ToString());
 
-        string _txt = " : " + f.CountLaser2;
-        string _txt1 = " : " + f.CountMissile;
-        string _txt2 = " : " + f.CountFireB;
-        string _txt3 = " : " + f.CountShots2;
+        string laser2Text = " : " + f.CountLaser2;
+        string missileText = " : " + f.CountMissile;
+        string fireBText = " : " + f.CountFireB;
+        string shots2Text = " : " + f.CountShots2;
         //for Shots2
-        helperscript.SetText("countShots2", _txt3);
-        helperscript.SetText("countLsr2", _txt);
-        helperscript.SetText("countMsl", _txt1);
-        helperscript.SetText("countFireB", _txt2);
+        helperscript.SetText("countShots2", shots2Text);
+        helperscript.SetText("countLsr2", laser2Text);
+        helperscript.SetText("countMsl", missileText);
+        helperscript.SetText("countFireB", fireBText);
     }
 
     /// <summary>
