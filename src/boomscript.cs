@@ -79,8 +79,7 @@ public class boomscript : MonoBehaviour {
 					GameObject childGameObject = enemy.transform.GetChild (i).gameObject;
 					Destroy (childGameObject);
 				}
-				GameObject firstChildGameObject2 = enemy.transform.GetChild (0).gameObject;
-				enemy = firstChildGameObject2;
+				enemy = enemy.transform.GetChild (0).gameObject;
 			}
 		}
 		

@@ -151,8 +151,7 @@ public class middleLayerscript : MonoBehaviour
 		// rounds left. It appears only on the third loss in a row (count > 2), after which the
 		// count resets to 0.
 		if (helperscript.score > 50 && helperscript.BallCount () > 5) {
-			int c = 2;
-			if (helperscript.lostStageCount > c) {
+			if (helperscript.lostStageCount > 2) {
 				helperscript.lostStageCount = 0;
 				canv.SetActive (false);
 				offerCanv.SetActive (true);

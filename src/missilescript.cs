@@ -161,9 +161,6 @@ public class missilescript : MonoBehaviour
 	}
 	private Vector3 GetEnemySize (){
 		GameObject go = GameObject.Find ("Main Camera");
-		Vector3 size;
-		size = new Vector3 ();
-		size = go.GetComponent<wallscript> ().enemySizeDifference ();
-		return size;
+		return go.GetComponent<wallscript> ().enemySizeDifference ();
 	}
 }

@@ -253,9 +253,7 @@ public class playerscript : MonoBehaviour {
 	Vector3 GetEnemySize()
 	{
 		GameObject cpt = GameObject.Find("Main Camera");
-		Vector3 boundary = new Vector3();
-		boundary = cpt.GetComponent<wallscript>().enemySizeDifference();
-		return boundary;
+		return cpt.GetComponent<wallscript>().enemySizeDifference();
 				
 	}
 	void DestoryAndBLast()
