@@ -236,18 +236,18 @@ public class cannonscript : MonoBehaviour {
     /* Helpers*/
     //general control
     void MultiControl(){
-        Vector2 direction;
+        Vector2 pointerPos;
 		if((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
 		|| Input.GetMouseButton(0))
 		{
-            direction = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition);
+            pointerPos = Camera.main.ScreenToWorldPoint(Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition);
             if(cStatus==0){
                 // A zero-length raycast picks whatever collider lies under the pointer.
-                RaycastHit2D hit = Physics2D.Raycast(direction, Vector2.zero);
+                RaycastHit2D hit = Physics2D.Raycast(pointerPos, Vector2.zero);
                 if(hit.collider != null){
                 currentObj = hit.collider.gameObject;
                     if(currentObj.tag =="movable"){
-                        currentObj = GetNearestMovable(direction); 
+                        currentObj = GetNearestMovable(pointerPos); 
                        if(reflectorObj!=null && reflectorObj!=currentObj){
                             DoUndoReflector(false);
                       }else if(reflectorObj==null){
@@ -266,7 +266,7 @@ public class cannonscript : MonoBehaviour {
                          if(IsButtonBeneath()==false){
                         cStatus=0;
                         currentObj = this.gameObject;
-                        MoveCannonToPointer(direction);
+                        MoveCannonToPointer(pointerPos);
                         }
                         currentObj=null;
                     }
@@ -276,12 +276,12 @@ public class cannonscript : MonoBehaviour {
                             if(IsButtonBeneath()==false){
                                 cStatus=0;
                                 currentObj = this.gameObject;
-                                MoveCannonToPointer(direction);
+                                MoveCannonToPointer(pointerPos);
                             }
                             currentObj=null;
                         }else if(IsButtonBeneath()==false){
                             currentObj = this.gameObject;
-                            MoveCannonToPointer(direction);
+                            MoveCannonToPointer(pointerPos);
                             currentObj=null;
                         }
                     }else{
@@ -291,15 +291,15 @@ public class cannonscript : MonoBehaviour {
             DestroyMsgs();
             }
             else if(cStatus ==4){
-            		float angle =AngleBetweenTwoPoints(currentObj.transform.position, direction);
+            		float angle =AngleBetweenTwoPoints(currentObj.transform.position, pointerPos);
 					 currentObj.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, angle));
                      laserinitDirection = new Vector2(0,0);
             }else if(cStatus ==3){
-                Vector3 mpos = new Vector3(direction.x,direction.y,0);
+                Vector3 mpos = new Vector3(pointerPos.x,pointerPos.y,0);
                 currentObj.transform.position = mpos;
                 laserinitDirection = new Vector2(0,0);
             }else if(cStatus ==2){
-                    MoveCannonToPointer(direction);
+                    MoveCannonToPointer(pointerPos);
             }
 		}
         else if(  Input.GetKeyDown( KeyCode.Escape ) ){
@@ -314,8 +314,8 @@ public class cannonscript : MonoBehaviour {
     
        
     }
-    void DoUndoReflector(bool todo){
-        if(todo==true && currentObj !=null){
+    void DoUndoReflector(bool doSelect){
+        if(doSelect==true && currentObj !=null){
            musicscript.Play("click",1);
             reflectorObj = currentObj;
             // The selected mirror is enlarged by 0.5 and tinted. ReleaseReflector shrinks it by 5
@@ -337,36 +337,36 @@ public class cannonscript : MonoBehaviour {
         }
         return false;
     }
-    private void MoveCannonToPointer(Vector2 ray){
+    private void MoveCannonToPointer(Vector2 pointer){
         
                     // The +90 turns transform.up toward the pointer. Atan2 measures from the x
                     // axis, and the a-b order points away from the pointer before this correction.
-                    float angle =AngleBetweenTwoPoints(currentObj.transform.position,ray)+90;
+                    float angle =AngleBetweenTwoPoints(currentObj.transform.position,pointer)+90;
 					 currentObj.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, angle));
 
                         
     }
-    private  GameObject GetNearestMovable(Vector2 ray){
+    private  GameObject GetNearestMovable(Vector2 pointer){
         GameObject[] gos= GameObject.FindGameObjectsWithTag("movable");
-        float nD=100f;
-        GameObject res = null;
+        float nearestDistance=100f;
+        GameObject nearest = null;
         foreach(GameObject go in gos){
-            float d = Vector2.Distance(ray ,go.transform.position);
-            if(d<nD){
-                nD=d;
-                res= go;
+            float distance = Vector2.Distance(pointer ,go.transform.position);
+            if(distance<nearestDistance){
+                nearestDistance=distance;
+                nearest= go;
             }
         }
         // Within 0.5 of a mirror's centre the press drags it (status 3); between 0.5 and 1.0 it
         // rotates it (status 4); further away nothing is selected. The search starts at 100, so
         // mirrors further than that are ignored.
-        if(nD<0.5){
+        if(nearestDistance<0.5){
         cStatus=3;
-        return res;
+        return nearest;
         }else{
-            if(nD<1.0f){
+            if(nearestDistance<1.0f){
         cStatus=4;
-        return res;
+        return nearest;
         }
         }
         return null;
