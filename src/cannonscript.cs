@@ -389,19 +389,19 @@ public class cannonscript : MonoBehaviour {
         GameObject[] gos= GameObject.FindGameObjectsWithTag("movable");
         DestroyMsgs();
         if(helperscript.featuresNotice){
-            float b =6.5f;
+            float handY =6.5f;
             if(Application.loadedLevel==11){
-                b=7.5f;
+                handY=7.5f;
             }
-            GameObject h = Instantiate(hand,new Vector3(3.5f,b,-5),Quaternion.identity) as GameObject;
+            GameObject h = Instantiate(hand,new Vector3(3.5f,handY,-5),Quaternion.identity) as GameObject;
                 h.transform.rotation = Quaternion.Euler(new Vector3(0f,0f,220));
                         coroutSec=StartCoroutine(HandMove(0.2f,0,h,10));
         }else if(gos.Length>0){
-            GameObject journ = gos[0];
-                GameObject msgo =  Instantiate(msgBox,new Vector3(journ.transform.position.x+0.2f , journ.transform.position.y+1f ,0 ),Quaternion.identity) as GameObject;
+            GameObject mirror = gos[0];
+                GameObject msgo =  Instantiate(msgBox,new Vector3(mirror.transform.position.x+0.2f , mirror.transform.position.y+1f ,0 ),Quaternion.identity) as GameObject;
                 TextMesh msg = (TextMesh)msgo.GetComponentInChildren(typeof(TextMesh));
                 msg.text ="Drag from centre\nto move , drag from\n corners to turn";
-                GameObject h = Instantiate(hand,new Vector3(journ.transform.position.x+0.6f , journ.transform.position.y-0.4f ,-5),Quaternion.identity) as GameObject;
+                GameObject h = Instantiate(hand,new Vector3(mirror.transform.position.x+0.6f , mirror.transform.position.y-0.4f ,-5),Quaternion.identity) as GameObject;
                         coroutSec=StartCoroutine(HandMove(1,1,h,2));
         }else{
             GameObject msgo =  Instantiate(msgBox,new Vector3(transform.position.x , transform.position.y+2f ,0 ),Quaternion.identity) as GameObject;
@@ -696,63 +696,63 @@ public class cannonscript : MonoBehaviour {
         // Stages 20–29 get a dragon (fire dragon from 24), 50–54 get two monks, and 55–59 get one
         // monk. isDragon keeps repeat calls from spawning more.
         if(!isDragon && helperscript.currentStageIndex>19 && helperscript.currentStageIndex<30){
-            GameObject pl = enemyObject;
-            if(pl!=null){
+            GameObject enemy = enemyObject;
+            if(enemy!=null){
                 if(helperscript.currentStageIndex>23){
                     dragon = Instantiate(fireDragonfab,new Vector3(helperscript.initCam.x , helperscript.initCam.y ,-5 ),Quaternion.identity) as GameObject;
                 }else{
             dragon = Instantiate(dragonfab,new Vector3(helperscript.initCam.x , helperscript.initCam.y ,-5 ),Quaternion.identity) as GameObject;
                 }
             isDragon=true;
-            Vector3 plPos = pl.transform.position;
+            Vector3 enemyPos = enemy.transform.position;
             Vector3 pos;
             if(helperscript.currentStageIndex ==20){
-                pos = new Vector3(plPos.x-1.5f , plPos.y+1.5f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x-1.5f , enemyPos.y+1.5f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 90f));
                 dragonDirec=3;
             }else if(helperscript.currentStageIndex ==21){
-                pos = new Vector3(plPos.x-1.5f , plPos.y+1.5f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x-1.5f , enemyPos.y+1.5f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 90f));
                 dragonDirec=3;
             }
             else if(helperscript.currentStageIndex ==22){
-                pos = new Vector3(plPos.x-1.5f , plPos.y+1.5f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x-1.5f , enemyPos.y+1.5f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 90f));
                 dragonDirec=0;
             }
             else if(helperscript.currentStageIndex ==23){
-                pos = new Vector3(plPos.x+1.5f , plPos.y+1.5f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x+1.5f , enemyPos.y+1.5f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 90f));
                 dragonDirec=0;
             }
             else if(helperscript.currentStageIndex ==24){
-                 pos = new Vector3(plPos.x +1f , plPos.y+1f ,dragon.transform.position.z );
+                 pos = new Vector3(enemyPos.x +1f , enemyPos.y+1f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 270f));
                 dragonDirec =2;
             }
             else if(helperscript.currentStageIndex ==25){
-                pos = new Vector3(plPos.x -1f , plPos.y-0.5f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x -1f , enemyPos.y-0.5f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 180f));
                 dragonDirec =2;
             }
             else if(helperscript.currentStageIndex ==26 || helperscript.currentStageIndex==29){
-                pos = new Vector3(plPos.x +1f , plPos.y-0.5f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x +1f , enemyPos.y-0.5f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 0f));
                 dragonDirec=1;
             }
             else if(helperscript.currentStageIndex ==27){
-                pos = new Vector3(plPos.x +1f , plPos.y-0.5f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x +1f , enemyPos.y-0.5f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 180f));
                 dragonDirec=2;
             }
             else if(helperscript.currentStageIndex ==28){
-                pos = new Vector3(plPos.x -1f , plPos.y+1f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x -1f , enemyPos.y+1f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 0f));
                 dragonDirec=1;
                 
             }
             else{
-            pos = new Vector3(plPos.x -1.5f , plPos.y-1.5f ,dragon.transform.position.z );
+            pos = new Vector3(enemyPos.x -1.5f , enemyPos.y-1.5f ,dragon.transform.position.z );
             dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 90f));
             dragonDirec=3;
             }
@@ -760,40 +760,40 @@ public class cannonscript : MonoBehaviour {
             dragonLast = new Vector3(0f,0f);
             }
         }else if(!isDragon && helperscript.currentStageIndex>49 && helperscript.currentStageIndex<55){
-            GameObject pl = enemyObject;
-            if(pl!=null){
+            GameObject enemy = enemyObject;
+            if(enemy!=null){
             dragon = Instantiate(monkfab,new Vector3(helperscript.initCam.x , helperscript.initCam.y ,-5 ),Quaternion.identity) as GameObject;
             dragon2 = Instantiate(monkfab,new Vector3(helperscript.initCam.x , helperscript.initCam.y ,-5 ),Quaternion.identity) as GameObject;
             isDragon=true;
-            Vector3 plPos = pl.transform.position;
+            Vector3 enemyPos = enemy.transform.position;
             Vector3 pos;
             Vector3 pos2;
             if(helperscript.currentStageIndex ==50){
-                pos = new Vector3(plPos.x - 1.5f , plPos.y - 1.2f ,dragon.transform.position.z );
-                pos2 = new Vector3(plPos.x + 1.5f , plPos.y + 1.1f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x - 1.5f , enemyPos.y - 1.2f ,dragon.transform.position.z );
+                pos2 = new Vector3(enemyPos.x + 1.5f , enemyPos.y + 1.1f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 90f));
                 dragon2.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 180f));
                 dragonDirec=2;
             }else if(helperscript.currentStageIndex ==52){
-                pos = new Vector3(plPos.x - 1.5f , plPos.y + 3.2f ,dragon.transform.position.z );
-                pos2 = new Vector3(plPos.x + 0.8f , plPos.y + 2f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x - 1.5f , enemyPos.y + 3.2f ,dragon.transform.position.z );
+                pos2 = new Vector3(enemyPos.x + 0.8f , enemyPos.y + 2f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 90f));
                 dragonDirec=3;
             }
             else if(helperscript.currentStageIndex ==53){
-                pos = new Vector3(plPos.x - 0.5f , plPos.y + 1.5f ,dragon.transform.position.z );
-                pos2 = new Vector3(plPos.x + 1.5f , plPos.y + 1.5f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x - 0.5f , enemyPos.y + 1.5f ,dragon.transform.position.z );
+                pos2 = new Vector3(enemyPos.x + 1.5f , enemyPos.y + 1.5f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 90f));
                 dragonDirec=3;
             }else if(helperscript.currentStageIndex ==54){
-                pos = new Vector3(plPos.x - 1.5f , plPos.y - 1f ,dragon.transform.position.z );
-                pos2 = new Vector3(plPos.x  + 1.5f , plPos.y + 1f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x - 1.5f , enemyPos.y - 1f ,dragon.transform.position.z );
+                pos2 = new Vector3(enemyPos.x  + 1.5f , enemyPos.y + 1f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 90f));
                 dragonDirec=2;
             }
             else{
-            pos = new Vector3(plPos.x -1.5f , plPos.y-1.5f ,dragon.transform.position.z );
-            pos2 = new Vector3(plPos.x +1.5f , plPos.y+1.2f ,dragon.transform.position.z );
+            pos = new Vector3(enemyPos.x -1.5f , enemyPos.y-1.5f ,dragon.transform.position.z );
+            pos2 = new Vector3(enemyPos.x +1.5f , enemyPos.y+1.2f ,dragon.transform.position.z );
             dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 90f));
             dragonDirec=3;
             }
@@ -802,24 +802,24 @@ public class cannonscript : MonoBehaviour {
             dragonLast = new Vector3(0f,0f);
             }
         }else if(!isDragon && helperscript.currentStageIndex>54 && helperscript.currentStageIndex<60){
-            GameObject pl = enemyObject;
-            if(pl!=null){
+            GameObject enemy = enemyObject;
+            if(enemy!=null){
             dragon = Instantiate(monkfab,new Vector3(helperscript.initCam.x , helperscript.initCam.y ,-5 ),Quaternion.identity) as GameObject;
             isDragon=true;
-            Vector3 plPos = pl.transform.position;
+            Vector3 enemyPos = enemy.transform.position;
             Vector3 pos;
             if(helperscript.currentStageIndex ==55){
-                pos = new Vector3(plPos.x + 2f , plPos.y + 1.8f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x + 2f , enemyPos.y + 1.8f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 90f));
                 dragonDirec=2;
             }else if(helperscript.currentStageIndex ==57){
-                pos = new Vector3(plPos.x + 2f , plPos.y - 1f ,dragon.transform.position.z );
+                pos = new Vector3(enemyPos.x + 2f , enemyPos.y - 1f ,dragon.transform.position.z );
                 dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 90f));
                 dragonDirec=2;
             }
             else{
                 Debug.Log("here");
-            pos = new Vector3(plPos.x -1.5f , plPos.y-1.5f ,dragon.transform.position.z );
+            pos = new Vector3(enemyPos.x -1.5f , enemyPos.y-1.5f ,dragon.transform.position.z );
             dragon.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, 90f));
             dragonDirec=3;
             }
