@@ -1158,8 +1158,8 @@ public class cannonscript : MonoBehaviour {
             // y²/(x²+y²) is sin² of the angle from the x axis, so asin(sqrt(...)) gives 0..90
             // degrees for either sign of y. When x is 0 and y is 0 this divides 0 by 0 and yields
             // NaN.
-            double savla = (y*y)/(hypot*hypot);
-            double res =Math.Sqrt(savla);
+            double sinSquared = (y*y)/(hypot*hypot);
+            double res =Math.Sqrt(sinSquared);
             res = Math.Asin(res);
              res = helperscript.RadianToDegree(res);
              // Negative x is mapped to 360 minus the angle. Example: (-1,1) gives 45 and then 315.
@@ -1187,10 +1187,10 @@ public class cannonscript : MonoBehaviour {
             double rad = helperscript.DegreeToRadian(cangle);
             // y/sin(angle) is the hypotenuse, and sqrt(hyp² - y²) is the x leg. An angle of 0
             // divides by zero and yields infinity or NaN.
-            double siny = res/Math.Sin(rad);
-            double q = siny * siny;
-            double power = res*res;
-            double toSqrt = q - power;
+            double hypotenuse = res/Math.Sin(rad);
+            double hypotenuseSquared = hypotenuse * hypotenuse;
+            double ySquared = res*res;
+            double toSqrt = hypotenuseSquared - ySquared;
             double toRes = Math.Sqrt(toSqrt);
             if(negative){
                 toRes = -toRes;
@@ -2062,10 +2062,10 @@ public void nextStage(){
         laserinitDirection = new Vector2();
         if(cur.IsLaser2){
                 cur.CountLaser2=cur.CountLaser2;
-                int can = helperscript.cannConn.cannon;
+                int cannonId = helperscript.cannConn.cannon;
                 // Double range is double the default limit for this cannon, not double the current
                 // one.
-                helperscript.cannConn.laserLimit =helperscript.DefaultCannon(can).laserLimit*2;
+                helperscript.cannConn.laserLimit =helperscript.DefaultCannon(cannonId).laserLimit*2;
         }
         if(cur.IsMissile){
             btnFire.SetActive(false);
@@ -2141,8 +2141,8 @@ public void nextStage(){
             helperscript.LoadLevelCustom(4);
             }else{
                 if(helperscript.score>150){
-                    string ballblast = helperscript.FindValueInArray(cfg.features,"shots2");
-                    if(ballblast==null){
+                    string shots2 = helperscript.FindValueInArray(cfg.features,"shots2");
+                    if(shots2==null){
                         helperscript.featuresNotice= true;
                         cfg.features = helperscript.UpdateArrayString(cfg.features,"shots2:2");
                         helperscript.SaveConfig(cfg);
