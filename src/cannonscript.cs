@@ -1601,12 +1601,12 @@ public class cannonscript : MonoBehaviour {
         // multiplier before truncation to an int in Won.
         int extra = pts/4;
         float scoreToAdd = pts + extra;
-        float starBonus = CalculateStars();
+        float starBonus = CalculateTimeMultiplier();
         scoreToAdd*=starBonus;
         return scoreToAdd;
 
         }
-    float CalculateStars()
+    float CalculateTimeMultiplier()
     {
         // The time bands give score multipliers. Exactly 10, 20, 30, 50 or 120 s falls through
         // every strict comparison and returns 1, which is the full 3-star rate.
@@ -1633,7 +1633,7 @@ public class cannonscript : MonoBehaviour {
         return 1;
     }
         int CalculateStarNumber(){
-            float c = CalculateStars();
+            float c = CalculateTimeMultiplier();
             // The multiplier maps to a star count: 1 gives 3 stars, 0.9 and 0.8 give 2, 0.7 and
             // 0.6 give 1, and 0.5 gives 0. Because of the strict comparisons, 0.9 gives 2 stars
             // and not 3.
