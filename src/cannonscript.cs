@@ -295,8 +295,7 @@ public class cannonscript : MonoBehaviour {
 					 currentObj.transform.rotation = Quaternion.Euler(new Vector3(0f,0f, angle));
                      laserinitDirection = new Vector2(0,0);
             }else if(cStatus ==3){
-                Vector3 mpos = new Vector3(pointerPos.x,pointerPos.y,0);
-                currentObj.transform.position = mpos;
+                currentObj.transform.position = new Vector3(pointerPos.x,pointerPos.y,0);
                 laserinitDirection = new Vector2(0,0);
             }else if(cStatus ==2){
                     MoveCannonToPointer(pointerPos);
@@ -596,12 +595,11 @@ public class cannonscript : MonoBehaviour {
                     
                 // The next ray starts 0.01 past the hit point along the reflected direction.
                 // Starting on the surface would hit the same collider again at distance 0.
-                Vector2 pt2 = new Vector2(){x = hit.point.x,y = hit.point.y} + direction * 0.01f;
+                Vector2 pt = new Vector2(){x = hit.point.x,y = hit.point.y} + direction * 0.01f;
                 // Each bounce is recorded as a waypoint, presumably for the shot to follow. The
                 // list is replaced at the start of every call.
                 wayPoint wPoint = new wayPoint(direction,hit.point);
                 helperscript.wayPointList.Add(wPoint);
-                Vector2 pt = pt2;
                     laserRenderer.SetPosition(indexPosition-1,(Vector3)pt);
                 ray2 = pt;
             }else{
@@ -668,8 +666,7 @@ public class cannonscript : MonoBehaviour {
                 ray2 = hit.point;
                 direction = Vector3.Reflect(direction,nrml);
                 
-                Vector2 pt2 = new Vector2(){x = hit.point.x,y = hit.point.y} + direction * 0.01f;
-                    Vector2 pt = pt2;
+                Vector2 pt = new Vector2(){x = hit.point.x,y = hit.point.y} + direction * 0.01f;
                     laserRenderer.SetPosition(indexPosition-1,(Vector3)pt);
                 ray2 = pt;
             }else{
@@ -1195,8 +1192,7 @@ public class cannonscript : MonoBehaviour {
             if(negative){
                 toRes = -toRes;
             }
-            float fRes =(float)toRes;
-            return fRes;
+            return (float)toRes;
         }
 
 /*general*/
