@@ -1668,7 +1668,7 @@ public class cannonscript : MonoBehaviour {
             }
 
 			initialScore = target;
-			helperscript.SetText("scoreCounter",((int)target).ToString());
+			helperscript.SetText("scoreCounter",target.ToString());
 
 			// Stops the coroutine stored in corout, which is assumed to be this one; both callers
 			// assign the handle right after StartCoroutine returns.
