@@ -1973,7 +1973,7 @@ if(helperscript.CheckForInternetConnection()){
        StartCoroutine(WholeEntryCallback(server,true));
        return server;
    }
-   IEnumerator WholeEntryCallback(WWW data,bool FirstStime){
+   IEnumerator WholeEntryCallback(WWW data,bool firstTimeEntry){
 yield return data;
 	if(data.error!=null){
 		helperscript.LogEvent("Gameplay","NameAsk",data.error);
@@ -1981,7 +1981,7 @@ yield return data;
             helperscript.SetTextColor("extMsg",Color.red);
 	}else{
         helperscript.LogEvent("Gameplay","NameAsk","Given");
-        FillingBoard(data.text,FirstStime);
+        FillingBoard(data.text,firstTimeEntry);
 	}
    }
     public void FillingBoard(string text,bool firstTimeEntry){

@@ -14,7 +14,7 @@ public class playerscript : MonoBehaviour {
 	public Vector3 tPos;
 	private Vector2 lastHitPoint = new Vector2();
 	private bool isPressed;
-	private Action someAct;
+	private Action updateAction;
 	private GameObject cannon;
 	private Vector3 oldVelocity;
 	private float oldAngVelocity;
