@@ -108,26 +108,26 @@ public class missilescript : MonoBehaviour
 		// checked, but they are destroyed only if they lie within 0.5 units of the hit brick.
 		int brickNumber = Convert.ToInt32(hitBrick.name.Replace ("brick", string.Empty));
 		var bricks = new System.Collections.Generic.List<GameObject>();
-		GameObject gbojx = GameObject.Find ("brick" + (brickNumber - 2));
-		if (gbojx != null) {
+		GameObject brickMinus2 = GameObject.Find ("brick" + (brickNumber - 2));
+		if (brickMinus2 != null) {
 			
-			bricks.Add (gbojx);
+			bricks.Add (brickMinus2);
 		}
-		GameObject gboj0 = GameObject.Find ("brick" + (brickNumber-1));
+		GameObject brickMinus1 = GameObject.Find ("brick" + (brickNumber-1));
 		
-		if (gboj0 != null) {
+		if (brickMinus1 != null) {
 			
-			bricks.Add (gboj0);
+			bricks.Add (brickMinus1);
 		}
-		GameObject gboj1 = GameObject.Find ("brick" + (brickNumber+1));
-		if (gboj1 != null) {
+		GameObject brickPlus1 = GameObject.Find ("brick" + (brickNumber+1));
+		if (brickPlus1 != null) {
 			
-			bricks.Add (gboj1);
+			bricks.Add (brickPlus1);
 		}
-		GameObject gboj2 = GameObject.Find ("brick" + (brickNumber+2));
-		if (gboj2 != null) {
+		GameObject brickPlus2 = GameObject.Find ("brick" + (brickNumber+2));
+		if (brickPlus2 != null) {
 			
-			bricks.Add (gboj2);
+			bricks.Add (brickPlus2);
 		}
 		for (int i = 0; i < bricks.Count; i++) {
 			GameObject br = bricks [i];

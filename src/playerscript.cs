@@ -49,8 +49,8 @@ public class playerscript : MonoBehaviour {
 			// Starts at 1 so child 0 survives; it is the one whose sprite gets cleared.
 			for(int j=1; j < enemyParent.transform.childCount; j++)
 			{
-				GameObject cptdelete = enemyParent.transform.GetChild(j).gameObject;
-				Destroy(cptdelete);
+				GameObject child = enemyParent.transform.GetChild(j).gameObject;
+				Destroy(child);
 			}			
 			GameObject firstChild = enemyParent.transform.GetChild(0).gameObject;
 			enemyParent = firstChild;
@@ -279,8 +279,8 @@ public class playerscript : MonoBehaviour {
 				
 				for(int j=1; j < enemyParent.transform.childCount; j++)
 				{
-					GameObject cptdelete = enemyParent.transform.GetChild(j).gameObject;
-					Destroy(cptdelete);
+					GameObject child = enemyParent.transform.GetChild(j).gameObject;
+					Destroy(child);
 				}			
 				GameObject firstChild = enemyParent.transform.GetChild(0).gameObject;
 				enemyParent = firstChild;
