@@ -23,10 +23,10 @@ public class menuscript : MonoBehaviour
     private bool isMenuPressed=false;
 
 
+    int tCount = 1;
     /// <summary>
     /// frameCount is the next stage number to place, and it also drives the row position.
     /// </summary>
-    int tCount = 1;
     int frameCount = 1;
     int avaiableStage = 1;
     CustomPos minMaxVals = new CustomPos();
