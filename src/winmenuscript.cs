@@ -19,7 +19,7 @@ public class winmenuscript : MonoBehaviour {
 
 		musicscript.Play("winmusic",0.3f);
 
-		DoTheNeed ();
+		UnlockStagesFromWinMessage ();
 
 
 	}
@@ -32,7 +32,7 @@ public class winmenuscript : MonoBehaviour {
         }
     }
 
-	void DoTheNeed(){
+	void UnlockStagesFromWinMessage(){
 		// Unlocks are keyed to the exact win message text, so changing that text stops the unlock.
 		if (helperscript.winMessage == "Great work! You have unlocked\n upto 20 stages!" && helperscript.GetAvailableStage () < 20) {
 			helperscript.SaveAvailableStage (20);
