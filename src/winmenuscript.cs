@@ -151,13 +151,13 @@ public class winmenuscript : MonoBehaviour {
 				// key and its separator, then brackets are removed and ids split on commas.
 				string substr = (res.Text).Substring (res.Text.IndexOf ("to") + 4);
 
-				string ops = substr.Replace ("[", string.Empty).Replace ("]", string.Empty).Replace ("}", string.Empty);
+				string idList = substr.Replace ("[", string.Empty).Replace ("]", string.Empty).Replace ("}", string.Empty);
 
-				string[] frop = ops.Split (',');
+				string[] friendIds = idList.Split (',');
 
                 helperscript.SetText("backLoad","Thanks for inviting friends.");
                 helperscript.SetTextColor("backLoad",Color.green);
-				helperscript.LogScreen ("Friends Invite" + frop.Length);
+				helperscript.LogScreen ("Friends Invite" + friendIds.Length);
 
                 // The invite button is hidden after a successful invite.
                 helperscript.SActive("inviteBtn",false);
