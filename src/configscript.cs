@@ -454,8 +454,8 @@ public class configscript : MonoBehaviour {
 	/// </summary>
 	public void LeaderBoard() {
 		
-		bool ischeck = helperscript.CheckForInternetConnection ();
-		if (ischeck) {
+		bool hasConn = helperscript.CheckForInternetConnection ();
+		if (hasConn) {
 			musicscript.Play ("click", 1f);
 			helperscript.LoadLevelCustom (10);
 		} else {
