@@ -321,12 +321,12 @@ public class titlescript : MonoBehaviour
         {
             System.DateTime newDt = conf.lastDt.AddMinutes(tmin);
             System.TimeSpan rem = newDt.Subtract(System.DateTime.Now);
-            System.TimeSpan rem2 = System.DateTime.Now.Subtract(conf.lastDt);
+            System.TimeSpan elapsed = System.DateTime.Now.Subtract(conf.lastDt);
 
             // The countdown is shown only when the player has 0 rounds, the timer panel is active,
             // and less than 15 minutes have passed. rem is the time left until lastDt + 15
             // minutes.
-            if (rem2.TotalMinutes < tmin && conf.ballCount == 0 && isTimer)
+            if (elapsed.TotalMinutes < tmin && conf.ballCount == 0 && isTimer)
             {
                 string rm = rem.Minutes + ":" + rem.Seconds.ToString("00");
                 if (show)
@@ -339,18 +339,18 @@ public class titlescript : MonoBehaviour
             {
                 // At exactly 15 minutes neither branch applies, so nothing is granted until the
                 // next call.
-                if(rem2.TotalMinutes > tmin)
+                if(elapsed.TotalMinutes > tmin)
                 {
                     if (timerCanv.activeSelf)
                     {
                         HideTimer();
                     }
-                    int i2 = ((int)rem2.TotalMinutes)/5;
-                    if ((i2 + helperscript.BallCount()) > total)
+                    int earnedRounds = ((int)elapsed.TotalMinutes)/5;
+                    if ((earnedRounds + helperscript.BallCount()) > total)
                     {
-                        i2 = total - helperscript.BallCount();
+                        earnedRounds = total - helperscript.BallCount();
                     }
-                    helperscript.BallCountChange(i2);
+                    helperscript.BallCountChange(earnedRounds);
                     // Resetting lastDt restarts the 15-minute window, so the same elapsed time
                     // cannot be counted twice.
                     helperscript.lastDT = System.DateTime.Now;
@@ -360,7 +360,7 @@ public class titlescript : MonoBehaviour
 
                     if (show)
                     {
-                        helperscript.SetText("waitTimer", "You have recieved "+ i2+" rounds!");
+                        helperscript.SetText("waitTimer", "You have recieved "+ earnedRounds+" rounds!");
                         helperscript.SetTextColor("waitTimer", new Color(0.08f, 0.5f, 1f, 1f));
                         UpdatePoints();
                     }
