@@ -868,10 +868,10 @@ public class titlescript : MonoBehaviour
         helperscript.SetButtonValue("urScore", score + "");
         helperscript.SetButtonValue("urFire", balls + "");
 
-        string d6 = " : "+ nf.CountLaser2+"";
-        string d7 = " : "+nf.CountShots2+"";
-        helperscript.SetText("countShots2", d7);
-        helperscript.SetText("countLsr2", d6);
+        string laser2Text = " : "+ nf.CountLaser2+"";
+        string shots2Text = " : "+nf.CountShots2+"";
+        helperscript.SetText("countShots2", shots2Text);
+        helperscript.SetText("countLsr2", laser2Text);
     }
 
     /// <summary>
