@@ -555,7 +555,7 @@ public class titlescript : MonoBehaviour
     IEnumerator Loading()
     {
         int x = 0;
-        bool takeUpdate = false;
+        bool serverChecked = false;
         GameVersion gm = new GameVersion();
         bool gift = false;
         if (helperscript.GetVersion() < currentVersion)
@@ -582,7 +582,7 @@ public class titlescript : MonoBehaviour
                     gm = null;
                 }
             }
-            takeUpdate = true;
+            serverChecked = true;
 
             if (helperscript.GetGeoData() == null)
             {
@@ -610,7 +610,7 @@ public class titlescript : MonoBehaviour
         {
             if (x < 35)
             {
-                if (takeUpdate)
+                if (serverChecked)
                 {
                     x = 36;
                 }
@@ -638,7 +638,7 @@ public class titlescript : MonoBehaviour
         if (gift)
         {
             ShowGift();
-        }else if (takeUpdate && gm != null)
+        }else if (serverChecked && gm != null)
         {
             ShowPopUp("New update Available",string.Empty,gm.Message,string.Empty);
         }
