@@ -187,19 +187,19 @@ public class titlescript : MonoBehaviour
         string[] msgs = new string[] { "Our Friends have been imprisoned in Zormen Kinddom. Help Them !", "We have been raided by enemy , its time to battle.", "We need your help to win the war.", "The war has started , come help us."
                  };
 
-        int poz = 0;
-        // This loop runs only once, with i = 3. That makes batch 4, a delay of 4 days, and poz (0
+        int msgIndex = 0;
+        // This loop runs only once, with i = 3. That makes batch 4, a delay of 4 days, and msgIndex (0
         // + 1) % 4 = 1, so msgs[1] is sent. The random start is never reached.
         for (int i = 3; i < 4; i++)
         {
             if (i == 0)
             {
-                var rdn = new System.Random();
-                poz = rdn.Next(0, 4);
+                var random = new System.Random();
+                msgIndex = random.Next(0, 4);
             }
             else
             {
-                poz = (poz + 1) % 4;
+                msgIndex = (msgIndex + 1) % 4;
             }
 
             int batch = i + 1;
@@ -207,7 +207,7 @@ public class titlescript : MonoBehaviour
             // batch 4 gives 4 * 86400000 ms.
             long timetonotify = 86400000 * batch;
 
-            LocalNotification.SendNotification(batch, timetonotify, "Bounce N Bang", msgs[poz], new Color32(0xff, 0x44, 0x44, 255), true, true, true, "app_icon");
+            LocalNotification.SendNotification(batch, timetonotify, "Bounce N Bang", msgs[msgIndex], new Color32(0xff, 0x44, 0x44, 255), true, true, true, "app_icon");
         }
     }
     public void Play()
