@@ -1329,16 +1329,16 @@ tx = tx + " ** "+tx2;
         cam.GetComponent<configscript>().StoreLinkManage();
     }
     /// <summary>
-    /// 20 rounds are awarded after a short delay: ye rises by 0.1 every 0.05 s until it reaches 2,
+    /// 20 rounds are awarded after a short delay: progress rises by 0.1 every 0.05 s until it reaches 2,
     /// which is about 20 ticks.
     /// </summary>
     IEnumerator WaitingForAddingBalls()
     {
-        float ye = 0;
+        float progress = 0;
         while (true)
         {
-            if (ye >= 2) break;
-            ye += 0.1f;
+            if (progress >= 2) break;
+            progress += 0.1f;
             yield return new WaitForSeconds(0.05f);
         }
         helperscript.BallCountChange(20);
