@@ -878,13 +878,13 @@ public class titlescript : MonoBehaviour
     /// The sky follows the camera exactly. The cloud moves at 0.8 of the camera's x, which gives a
     /// parallax shift. Both stay at z = 2.
     /// </summary>
-    public void MoveSkyToo(Vector3 temp)
+    public void MoveSkyToo(Vector3 camPos)
     {
 		float z1 = 2;
-        Vector3 s = new Vector3(temp.x, temp.y, z1);
-        backsky.transform.position = s;
-        Vector3 cld = new Vector3(temp.x * 0.8f, cloud.transform.position.y,z1);
-        cloud.transform.position = cld;
+        Vector3 skyPos = new Vector3(camPos.x, camPos.y, z1);
+        backsky.transform.position = skyPos;
+        Vector3 cloudPos = new Vector3(camPos.x * 0.8f, cloud.transform.position.y,z1);
+        cloud.transform.position = cloudPos;
     }
     public void Sound()
     {
