@@ -1592,25 +1592,25 @@ tx = tx + " ** "+tx2;
             {
                 string txt = res.Text.Substring(res.Text.IndexOf("to") + 4);
                 string tx = txt;
-                string tx2 = txt.Replace("[", string.Empty).Replace("]", string.Empty).Replace("}", string.Empty);
-                tx = tx + " ** " + tx2;
-                string[] arry = tx2.Split(',');
-                tx = tx + " ** " + arry;
-                tx = tx + " ** " + arry.Length + " -> " + tx2;
+                string idList = txt.Replace("[", string.Empty).Replace("]", string.Empty).Replace("}", string.Empty);
+                tx = tx + " ** " + idList;
+                string[] friendIds = idList.Split(',');
+                tx = tx + " ** " + friendIds;
+                tx = tx + " ** " + friendIds.Length + " -> " + idList;
 
                 HideTimer();
                 
                 // Two rounds are granted for each invited friend, and the refill clock is reset.
-                int rtb = arry.Length * 2;
-                helperscript.BallCountChange(rtb);
+                int rewardRounds = friendIds.Length * 2;
+                helperscript.BallCountChange(rewardRounds);
                 helperscript.lastDT = System.DateTime.Now;
                 helperscript.UpdateToConfigValues();
                 LastConfig conf = helperscript.GetConfig();
                 helperscript.SaveConfig(conf);
                 UpdatePoints();
-                helperscript.SetText("waitTimer", "You have got "+ rtb +" rounds, by inviting "+ arry.Length +" friends." );
+                helperscript.SetText("waitTimer", "You have got "+ rewardRounds +" rounds, by inviting "+ friendIds.Length +" friends." );
                 helperscript.SetTextColor("waitTimer", new Color(0.08f, 0.5f, 1f, 1f));
-                helperscript.LogScreen("Friends Invite"+ arry.Length);
+                helperscript.LogScreen("Friends Invite"+ friendIds.Length);
             }
             
             
