@@ -1530,10 +1530,10 @@ tx = tx + " ** "+tx2;
         {
             helperscript.SetText("backLoad", "Loading Invitating screen.  Please Wait");
             helperscript.LogScreen("FB Invite Friend Now");
-            FacebookDelegate f = LogData;
+            FacebookDelegate callback = LogData;
             FB.AppRequest(
                 "Play This Addictive Game!",null,null,null,default(int?),string.Empty, string.Empty,
-                    f
+                    callback
                 );
         }
         else
