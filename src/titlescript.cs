@@ -509,8 +509,7 @@ public class titlescript : MonoBehaviour
     /// </summary>
     public WWW GetGEO()
     {
-        string g = "http://ip-api.com/json";
-        WWW www = new WWW(g);
+        WWW www = new WWW("http://ip-api.com/json");
         StartCoroutine(GetCountryData(www));
         return www;
     }
