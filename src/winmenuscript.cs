@@ -188,8 +188,3 @@ public class winmenuscript : MonoBehaviour {
 		helperscript.LoadLevelCustom (3);
     }
 }
-
-class at
-{
-
-}
